@@ -1,0 +1,24 @@
+namespace ACC_DRIVE.Interfaces;
+
+public interface ITelemetryPoint
+{
+    public int Sector { get; set; }
+    public float Spline { get; set; }
+    public float Speed { get; set; }
+    public int Laptime { get; set; }
+    public float Throttle { get; set; }
+    public float Brake { get; set; }
+    public int Gear { get; set; }
+    public int Rpm { get; set; }
+    public int CornerSpeed { get; set; }
+    public int TC { get; set; }
+    public int TC2 { get; set; }
+    public int ABS { get; set; }
+    public float BB { get; set; }
+    public float TCActiv { get; set; }
+    public float ABSActiv { get; set; }
+    public float SteerAngle { get; set; }
+    public float PositionX { get; set; }
+    public float PositionY { get; set; }
+    public float PositionZ { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace ACC_DRIVE.Types.Interfaces
+{
+    public interface IHash
+    {
+        string Hash { get; init; }
+    }
+}

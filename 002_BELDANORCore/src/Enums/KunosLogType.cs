@@ -1,0 +1,42 @@
+namespace BELDANOR.Core.Enums
+{
+    public enum KunosLogType
+    {
+        CommunicationManager,
+        Warning,
+        OneLapRemaining,
+        ZeroLapRemaining,
+        DT,
+        Connected,
+        Disconnected,
+        PitWindowOpen,
+        PitWindowOpenDE,
+        PitWindowOpenES,
+        PitWindowOpenIT,
+        PitWindowOpenFR,
+        PitWindowOpenPORT,
+        PitWindowOpenRU,
+        PitWindowOpenPL,
+        PitWindowClosed,
+        PitWindowClosedDE,
+        PitWindowClosedES,
+        PitWindowClosedIT,
+        PitWindowClosedFR,
+        PitWindowClosedPORT,
+        PitWindowClosedRU,
+        PitWindowClosedPL,
+        PitWindowLength,
+        SessionDuration,
+        TimeMultiplier,
+        SessionType,
+        PenaltySeconds,
+        PenaltyDT,
+        PenaltyStopAndGo,
+        PenaltySG,
+        PenaltyDSQ,
+        PenaltyTimeCleared,
+        PenaltyCleared,
+        PenaltyAllCleared,
+        ServerName
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Threading;
+
+using Serilog;
+
+using BELDANOR.Core.Helpers;
+using BELDANOR.Core.Types;
+using ACCTV.Network.Structs;
+
+namespace BELDANOR.Core.Services;
+
+
+public sealed class TrackDataService : IDisposable
+{
+	public event Action<string>? NewTrackData;
+
+
+	private string? lastTrackNameBroadcast;
+	private string? lastTrackNameConverted;
+	private string? lastTrackNameSM;
+	private readonly Timer checkTick;
+
+	private readonly BroadcastApiService broadcastApiService;
+
+	public TrackDataService(AccDataSourceService accDataService, BroadcastApiService broadcastApiService)
+	{
+		this.broadcastApiService = broadcastApiService;
+		this.broadcastApiService.OnTrackData += OnTrackData;
+		accDataService.TelemetryAccData += Telemetry_AccData;
+		checkTick = new Timer(CheckTimerCallback, null, TimeSpan.FromSeconds(12), TimeSpan.FromSeconds(2));
+	}
+
+	private void CheckTimerCallback(object? state)
+	{
+		if (string.IsNullOrWhiteSpace(lastTrackNameSM))
+		{
+			return;
+		}
+		if (lastTrackNameSM == lastTrackNameConverted)
+		{
+			return;
+		}
+		lastTrackNameConverted = lastTrackNameSM;
+		Log.Information("lastTrackNameConverted == lastTrackNameSM !!");
+
+		NewTrackDataEvent(lastTrackNameSM);
+	}
+
+	private void Telemetry_AccData(AccData a)
+	{
+		if (a is null)
+		{
+			return;
+		}
+
+		lastTrackNameSM = a.StaticInfo.Track;
+	}
+
+	private void OnTrackData(TrackData obj)
+	{
+		Log.Information("Trackname from source: {NameSource}", obj.TrackName);
+		lastTrackNameBroadcast = obj.TrackName;
+		lastTrackNameConverted = TrackInformation.ConvertBroadcastName(lastTrackNameBroadcast);
+
+		NewTrackDataEvent(lastTrackNameConverted);
+	}
+
+	public void NewTrackDataEvent(string sharedMemoryTrackName)
+	{
+		TrackInfo info = TrackInformation.GetTrackInfo(sharedMemoryTrackName);
+
+		if (info == default)
+		{
+			Log.Error("Track {Track} not found in Track Information List - please make sure to add track info to D.R.I.V.E by editing trackinformation.json in the application folder", sharedMemoryTrackName);
+			NewTrackData?.Invoke("Unknown Track");
+			return;
+		}
+
+		Log.Information("NewTrackDataEvent invoked.");
+		NewTrackData?.Invoke(sharedMemoryTrackName);
+	}
+
+	public string GetLastTrackName()
+	{
+		if (lastTrackNameConverted is not null)
+		{
+			return lastTrackNameConverted;
+		}
+		if (lastTrackNameSM is not null)
+		{
+			return lastTrackNameSM;
+		}
+		return "Unknown Track";
+	}
+
+	public void Dispose()
+	{
+		RemoveHandler.RemoveHandlers(NewTrackData);
+	}
+}

@@ -1,0 +1,10 @@
+using ACC_DRIVE.Types.Responses;
+
+namespace BELDANOR.Core.Types
+{
+    public class BestLapResult
+    {
+        public bool Success { get; set; }
+        public CommunityLapResponse? ReferenceLap { get; set; }
+    }
+}

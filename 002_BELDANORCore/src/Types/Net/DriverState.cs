@@ -1,0 +1,10 @@
+namespace BELDANOR.Core.Types.Net
+{
+    public enum DriverState
+    {
+        Spectator,
+        Driver,
+        Driving,
+        Selected
+    }
+}

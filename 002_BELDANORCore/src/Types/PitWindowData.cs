@@ -1,0 +1,9 @@
+namespace BELDANOR.Core.Types;
+
+public readonly record struct PitWindowData {
+    public long Length { get; init; }
+
+    public PitWindowData(long length) {
+        Length = length;
+    }
+}

@@ -1,0 +1,92 @@
+using ACCTV.Datatypes;
+using ACCTV.Network;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ACCTV.Library.Modules.Car
+{
+    public class FlagModule
+    {
+        private readonly int YellowFlagThreshold = 30;
+        private readonly int WhiteFlagThreshold = 40;
+        private readonly int CalcA = 230;
+        private readonly int CalcB = 80;
+        private readonly int CalcC = 150;
+        private readonly double CalcD = 0.6;
+        private readonly double CalcEW = 0.35;
+        private readonly double CalcEY = 0.2;
+
+        public FlagModule() { }
+
+        public void Init() { }
+
+        private double FlagThreshold(double param, double avgKphMinisector, bool function = false)
+        {
+            double avgKmap = Math.Max((Math.Min(avgKphMinisector, CalcA) - CalcB) / CalcC, 0);
+            return (function ? Math.Pow(avgKmap, 2) : Math.Sqrt(avgKmap)) * CalcD + param;
+        }
+
+        public void CalculateFlags(CarLocation CarLocation, bool Racing, Dictionary<float, List<int>> AvgSplineKph, float AvgSpline, List<int> CurrentMiniKph, float SplinePosition, int Kph, int Gear, bool NoRecentPitstop, DateTime Now, ref Flags Flags)
+        {
+            float nextSpline = float.NaN;
+            double yellowFlagThreshold = double.NaN;
+            double whiteFlagThreshold = double.NaN;
+            double avgKphMinisector = double.NaN;
+            if (Racing && CarLocation != CarLocation.Pit)
+            {
+                KeyValuePair<float, List<int>> keyValuePair = AvgSplineKph.OrderBy(ask => Math.Abs(ask.Key - SplinePosition)).First();
+                nextSpline = keyValuePair.Key;
+                if (nextSpline != AvgSpline)
+                {
+                    if (!double.IsNaN(AvgSpline) && !Flags.YellowFlag && !Flags.WhiteFlag)
+                    {
+                        AvgSplineKph[AvgSpline].AddRange(CurrentMiniKph);
+                        if (AvgSplineKph[AvgSpline].Count > 100)
+                        {
+                            AvgSplineKph[AvgSpline].RemoveRange(0, AvgSplineKph[AvgSpline].Count - 100);
+                        }
+                    }
+                    AvgSpline = nextSpline;
+                    CurrentMiniKph = new List<int>();
+                }
+                CurrentMiniKph.Add(Kph);
+                if (AvgSplineKph[AvgSpline].Any())
+                {
+                    avgKphMinisector = AvgSplineKph[AvgSpline].Average();
+                }
+                double thresholdWhite = FlagThreshold(CalcEW, avgKphMinisector);
+                double thresholdYel = FlagThreshold(CalcEY, avgKphMinisector);
+                yellowFlagThreshold = !double.IsNaN(avgKphMinisector) ? avgKphMinisector * thresholdYel : double.NaN;
+                whiteFlagThreshold = !double.IsNaN(avgKphMinisector) ? avgKphMinisector * thresholdWhite : double.NaN;
+            }
+            if (CarLocation is CarLocation.Pit or CarLocation.PitEntry or CarLocation.PitExit || (double.IsNaN(yellowFlagThreshold) && Kph > YellowFlagThreshold || Kph > yellowFlagThreshold && Gear > 0))
+            {
+                Flags.AboveYellowThreshold = Now;
+                if (CarLocation is CarLocation.Pit or CarLocation.PitEntry or CarLocation.PitExit || (double.IsNaN(whiteFlagThreshold) && Kph > WhiteFlagThreshold || Kph > whiteFlagThreshold))
+                {
+                    if (CarLocation is CarLocation.Pit or CarLocation.PitEntry or CarLocation.PitExit)
+                    {
+                        Flags.WhiteFlagDelayActive = false;
+                        Flags.AboveWhiteThreshold = Now;
+                    }
+                    else if (Flags.WhiteFlag && !Flags.WhiteFlagDelayActive)
+                    {
+                        Flags.WhiteFlagDelayActive = true;
+                        Flags.WhiteFlagDelay = Now;
+                    }
+                    else if (!Flags.WhiteFlagDelayActive || Flags.WhiteFlagDelayActive && DateTime.Now - Flags.WhiteFlagDelay > TimeSpan.FromMilliseconds(10000))
+                    {
+                        Flags.WhiteFlagDelayActive = false;
+                        Flags.AboveWhiteThreshold = Now;
+                    }
+                }
+            }
+            if (Racing & NoRecentPitstop)
+            {
+                Flags.YellowFlag = Now - Flags.AboveYellowThreshold >= TimeSpan.FromMilliseconds(1000);
+                Flags.WhiteFlag = Now - Flags.AboveWhiteThreshold >= TimeSpan.FromMilliseconds(1000);
+            }
+        }
+    }
+}
