@@ -1,0 +1,14 @@
+namespace ACCTV.Network
+{
+    /// <summary>
+    /// Type of a broadcasting event
+    /// </summary>
+    public enum BroadcastingCarEventType
+    {
+        Crash,
+        BestSessionLap,
+        LapCompleted,
+        LiveFinish,
+        LiveStart
+    }
+}
