@@ -37,6 +37,8 @@ namespace BELDANOR.Core.Enums
         PenaltyTimeCleared,
         PenaltyCleared,
         PenaltyAllCleared,
-        ServerName
+        ServerName,
+        CutTime,
+        CutTimeDelta
     }
 }

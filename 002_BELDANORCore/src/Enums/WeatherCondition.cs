@@ -11,6 +11,7 @@ namespace BELDANOR.Core.Enums
         MediumRain = 6,
         HeavyRain = 7,
         ThunderStorm = 8,
+        Dry,
     }
 
     public enum WeatherCountDownType
@@ -19,5 +20,8 @@ namespace BELDANOR.Core.Enums
         ZeroMin,
         TenMin,
         ThirtyMin,
+        Unknown,
+        Immediate,
+        FiveMin,
     }
 }

@@ -11,6 +11,10 @@ public record struct TrackInfo(string Name, int Length, PitLaneSide PitLanePosit
 
 public static class TrackInformation
 {
+	/// <summary>
+	/// Number of speed-history slots: one for each (int)(spline * AssettoCorsaTicksPerSecond) of a spline from 0 to 1
+	/// </summary>
+	public const int Max = TimeHelpers.AssettoCorsaTicksPerSecond + 1;
 	private static Dictionary<string, TrackInfo>? trackInformation;
 	private static Dictionary<string, string>? trackNameConverter;
 

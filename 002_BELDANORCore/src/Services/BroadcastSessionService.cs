@@ -22,9 +22,9 @@ public sealed class BroadcastSessionService : IDisposable
     public event Action<SessionTypeData>? RaceTypeChanged;
 
 
-    private SessionPhase _phase = SessionPhase.None;
+    private SessionPhase _phase = SessionPhase.NONE;
     private readonly BroadcastApiService _broadcast;
-    private RaceSessionType _raceType = RaceSessionType.Invalid;
+    private RaceSessionType _raceType = RaceSessionType.DEFAULT;
 
 
     public BroadcastSessionService(
@@ -48,8 +48,8 @@ public sealed class BroadcastSessionService : IDisposable
 
     private void Acc_GameOffOn(AssettoCorsaSharedMemory.AC_STATUS _)
     {
-        _phase = SessionPhase.None;
-        _raceType = RaceSessionType.Invalid;
+        _phase = SessionPhase.NONE;
+        _raceType = RaceSessionType.DEFAULT;
     }
 
     /// <summary>
@@ -86,7 +86,7 @@ public sealed class BroadcastSessionService : IDisposable
 
     public void Dispose()
     {
-        RemoveHandler.RemoveHandlers(SessionPhaseChanged);
-        RemoveHandler.RemoveHandlers(RaceTypeChanged);
+        RemoveHandler.RemoveHandlers(ref SessionPhaseChanged);
+        RemoveHandler.RemoveHandlers(ref RaceTypeChanged);
     }
 }

@@ -60,7 +60,7 @@ public class TrackCutService : IDisposable
 		{
 			{ KunosLogType.Warning, @"Server>CameraOnBoard>CameraBase>KunosLogWarning>TRACK LIMITS!.+?(\w+)\s+T:(?:[0-9]+)\s*(?:.+)LIMIT WARNINGS:...[0-9]+.*PENALTIES:...([0-9]+)" },
 			{ KunosLogType.CutTime, @"Server>CameraOnBoard>CameraBase>KunosLogWarning> TRACK LIMITS!.*? TIME:.....(0\.[0-9]+)." },
-			{ KunosLogType.CutTimeDelta, @"Server>[RACE LOGGING] ...Cut time (\+|-)(\d\.\d\d\d) penalty added \((\d+)/(\d+)\).*" },
+			{ KunosLogType.CutTimeDelta, @"Server>\[RACE LOGGING\] ...Cut time (\+|-)(\d\.\d\d\d) penalty added \((\d+)/(\d+)\).*" },
 		};
 
 		this.kunosLogService.AddPattern(pattern);
@@ -79,8 +79,7 @@ public class TrackCutService : IDisposable
 	{
 		switch (match?.Type)
 		{
-			case KunosLogType.Warning:
-			case KunosLogType.CutTime:
+			case KunosLogType.CutTimeDelta:
 				TrackCutData? trackCutData = EventTrigger(match);
 				if (trackCutData is null)
 				{
@@ -88,7 +87,7 @@ public class TrackCutService : IDisposable
 				}
 				TrackCut?.Invoke(trackCutData);
 				break;
-			case KunosLogType.CutTimeDelta:
+			case KunosLogType.Warning:
 				{
 					TrackCutData? data = EventBoxThisLap(match);
 					if (data is not null)

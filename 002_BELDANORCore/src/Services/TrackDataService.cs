@@ -95,6 +95,6 @@ public sealed class TrackDataService : IDisposable
 
 	public void Dispose()
 	{
-		RemoveHandler.RemoveHandlers(NewTrackData);
+		RemoveHandler.RemoveHandlers(ref NewTrackData);
 	}
 }

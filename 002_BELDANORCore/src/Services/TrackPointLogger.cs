@@ -44,6 +44,11 @@ public readonly record struct TrackPosition
 
 public sealed class TrackPointLogger : IDisposable
 {
+	/// <summary>
+	/// Scale of the track-edge point files
+	/// </summary>
+	public const double Multiplier = 1;
+
 	public event EventHandler<TrackPositionEventArgs>? PositionUpdated;
 
 	private readonly AccService acc;
@@ -79,7 +84,7 @@ public sealed class TrackPointLogger : IDisposable
 
 	private void OnTimerTick(object? source, System.Timers.ElapsedEventArgs e)
 	{
-		if (accGraphics.carIDs is null || accGraphics.Status != AssettoCorsaSharedMemory.ACCSharedMemoryStatus.AC_LIVE)
+		if (accGraphics.carIDs is null || accGraphics.Status != AssettoCorsaSharedMemory.AC_STATUS.AC_LIVE)
 		{
 			return;
 		}

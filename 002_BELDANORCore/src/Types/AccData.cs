@@ -1,4 +1,4 @@
-using static AssettoCorsaSharedMemory;
+using AssettoCorsaSharedMemory;
 
 namespace BELDANOR.Core.Types
 {

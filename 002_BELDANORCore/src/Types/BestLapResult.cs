@@ -5,6 +5,6 @@ namespace BELDANOR.Core.Types
     public class BestLapResult
     {
         public bool Success { get; set; }
-        public CommunityLapResponse? ReferenceLap { get; set; }
+        public TelemetryResponse? ReferenceLap { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using Serilog;
 
 namespace BELDANOR.Core.Types;
 
-using ACC_DRIVE.Types.Enums;
 using Enums;
 using System;
 

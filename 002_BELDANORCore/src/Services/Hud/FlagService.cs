@@ -92,16 +92,16 @@ namespace BELDANOR.Core.Services.Hud
 
             var sessions = new[]
             {
-                SessionPhase.PreSession,
-                SessionPhase.Session,
+                SessionPhase.PRESESSION,
+                SessionPhase.SESSION,
             };
-            if (sessions.Contains(sessionPhase) && this.focusedCarUpdate.CarLocation == CarLocationEnum.TRACK)
+            if (sessions.Contains(sessionPhase) && this.focusedCarUpdate.CarLocation == CarLocation.Track)
             {
                 this.FlagTrack();
                 this.cleanupOldCars();
             }
 
-            if (this.focusedCarUpdate.CarLocation == CarLocationEnum.PITLANE)
+            if (this.focusedCarUpdate.CarLocation == CarLocation.PitLane)
             {
                 FlagUpdate?.Invoke(this, new FlagUpdateEventArgs(Flags.None, new List<FlaggedCar>()));
             }
@@ -126,7 +126,7 @@ namespace BELDANOR.Core.Services.Hud
                 var positionOnSpline = (int)(car.SplinePosition * TimeHelpers.AssettoCorsaTicksPerSecond);
                 var carSpeedKmh = car.Kph;
 
-                if (car.CarLocation == CarLocationEnum.TRACK)
+                if (car.CarLocation == CarLocation.Track)
                 {
                     var flag = this.GetFlag(carSpeedKmh, positionOnSpline, car);
 

@@ -8,8 +8,8 @@ using AssettoCorsaSharedMemory;
 using BELDANOR.Core.Helpers;
 using BELDANOR.Core.Services.Networking;
 using BELDANOR.Core.Types;
-using BELDANOR.Core.Types.Interfaces;
 using BELDANOR.Core.Types.Net;
+using ACCTV.Network;
 using ACCTV.Network.Structs;
 using Serilog;
 
@@ -108,7 +108,7 @@ namespace BELDANOR.Core.Services.Hud
             }
 
             bool currentlyInPitlane = (graphics.isInPitLane == 1);
-            bool pitEntry = _realtimeCarUpdate.CarLocation == CarLocationEnum.PitEntry;
+            bool pitEntry = _realtimeCarUpdate.CarLocation == CarLocation.PitEntry;
             if (!currentlyInPitlane && _inPitlane)
             {
                 Log.Information("Exiting pit lane");
@@ -242,7 +242,7 @@ namespace BELDANOR.Core.Services.Hud
                 Log.Error("Track {} not found", trackName.ToLower());
             }
             int num = (int)trackInfo.PitLanePosition;
-            _boxHeading = ((_accData?.Graphics.session == AcSessionType.RACE) ? boxYaw : BeldaNorMath.ClampToPi(boxYaw + (float)num * 45f));
+            _boxHeading = ((_accData?.Graphics.session == AC_SESSION_TYPE.AC_RACE) ? boxYaw : BeldaNorMath.ClampToPi(boxYaw + (float)num * 45f));
             Log.Information("boxPosition: {} and boxHeading {}", _boxPosition, _boxHeading);
         }
 

@@ -5,8 +5,8 @@ using System.Timers;
 using ACC_DRIVE.Types;
 using BELDANOR.Core.Helpers;
 using BELDANOR.Core.Types;
-using BELDANOR.Core.Types.Interfaces;
 using BELDANOR.Core.Types.Net;
+using ACCTV.Network;
 using ACCTV.Network.Structs;
 
 namespace BELDANOR.Core.Services.Hud;
@@ -107,13 +107,13 @@ public class RadarService : UpdateService
         }
         float heading = _accData.Physics.Heading;
         int playerCarID = _accData.Graphics.playerCarID;
-        bool practiceMode = _realtimeUpdate.SessionType == RaceSessionType.Practice;
+        bool practiceMode = _realtimeUpdate.SessionType == RaceSessionType.PRACTICE;
         foreach (KeyValuePair<int, RealtimeCarUpdate> realtimeCarUpdate in _realtimeCarUpdates)
         {
             (int carIndex, RealtimeCarUpdate carUpdate) = realtimeCarUpdate;
             if (carIndex == playerCarID)
             {
-                _playerCaruninPit = carUpdate.CarLocation == CarLocationEnum.Pitlane;
+                _playerCaruninPit = carUpdate.CarLocation == CarLocation.PitLane;
                 _playerPosition = new NetVec3(carUpdate.WorldPosX, carUpdate.Yaw, carUpdate.WorldPosY);
                 break;
             }
@@ -131,7 +131,7 @@ public class RadarService : UpdateService
                 continue;
             }
             RealtimeCarUpdate carUpdate = _realtimeCarUpdates[carIndex];
-            if (!_playerCaruninPit && carUpdate.CarLocation == CarLocationEnum.Pitlane)
+            if (!_playerCaruninPit && carUpdate.CarLocation == CarLocation.PitLane)
             {
                 continue;
             }

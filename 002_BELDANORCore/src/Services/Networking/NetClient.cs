@@ -180,11 +180,11 @@ namespace BELDANOR.Core.Services.Networking
                     Log.Information("New TelemetryStatus received");
                     OnTelemetryStatusChanged(TelemetryStatus.FromNetBytes(message));
                     break;
-                case MessageType.Logout:
+                case MessageType.Disconnection:
                     Log.Information("Server stopped broadcasting Telemetry");
                     _udpHeartbeat.Stop();
                     break;
-                case MessageType.UsersUpdated:
+                case MessageType.UserUpdate:
                     OnUsersUpdated(UsersUpdate.FromNetBytes(message));
                     Log.Information("Users Updated");
                     break;
@@ -192,7 +192,7 @@ namespace BELDANOR.Core.Services.Networking
                     OnTeamUpdated(TeamUpdate.FromNetBytes(message));
                     Log.Information("Team Updated");
                     break;
-                case MessageType.StrategyIncoming:
+                case MessageType.Strategy:
                     var strategy = Strategy.FromNetBytes(message);
                     Log.Information("Recieved new Strategy from " + strategy.Sender);
                     OnStrategyReceived(strategy);
@@ -205,25 +205,25 @@ namespace BELDANOR.Core.Services.Networking
                     var update = StrategyUpdate.FromNetBytes(message);
                     OnStrategyUpdate(update);
                     break;
-                case MessageType.ConnectionResponse:
+                case MessageType.ConnectionReply:
                     HandleConnectionResponse(message);
                     break;
                 case MessageType.SessionUpdate:
                     var sUpdate = SessionUpdate.FromNetBytes(message);
                     OnSessionUpdate(sUpdate);
                     break;
-                case MessageType.TeamInfoReset:
+                case MessageType.ResetTeamInfo:
                     OnTeamInfoReset();
                     break;
-                case MessageType.InfoWeathermapForecast:
+                case MessageType.WeatherInfo:
                     var wForecast = WeatherForecast.FromNetBytes(message);
                     WeatherForecastUpdate?.Invoke(wForecast);
                     break;
-                case MessageType.InfoIncidents:
+                case MessageType.Incidents:
                     var incident = Incidents.FromNetBytes(message);
                     IncidentsUpdate?.Invoke(incident);
                     break;
-                case MessageType.InfoTrackLimit:
+                case MessageType.TrackLimit:
                     var limit = TrackLimit.FromNetBytes(message);
                     TrackLimitUpdate?.Invoke(limit);
                     break;
@@ -302,7 +302,7 @@ namespace BELDANOR.Core.Services.Networking
             {
                 Log.Information("Trying to disconnect...");
                 Log.Information("Disconnecting user: {Username}", _connectionInfo.Username);
-                _chTcp.Send([(byte)MessageType.Logout]);
+                _chTcp.Send([(byte)MessageType.Disconnection]);
             }
             catch (Exception ex)
             {

@@ -7,7 +7,7 @@ public struct ConnectionRequest : IMessage
 {
     public string Name { readonly get; set; }
     public string Password { readonly get; set; }
-    MessageType IMessage.Type => MessageType.ConnectionRequest;
+    MessageType IMessage.Type => MessageType.Connection;
 
     public ConnectionRequest(string name, string password)
     {

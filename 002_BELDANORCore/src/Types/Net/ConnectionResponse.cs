@@ -9,7 +9,7 @@ public struct ConnectionResponse : IMessage
     public bool Succes { readonly get; set; }
     public int UserID { readonly get; set; }
     public string Message { readonly get; set; }
-    MessageType IMessage.Type => MessageType.ConnectionResponse;
+    MessageType IMessage.Type => MessageType.ConnectionReply;
 
     public ConnectionResponse(bool succes, int userId, string message)
     {

@@ -12,7 +12,7 @@ public struct ServerInfo : IMessage, IEquatable<ServerInfo>
     public readonly string Address { get; init; }
     public readonly int Port { get; init; }
     public readonly string Password { get; init; }
-    MessageType IMessage.Type => MessageType.RequestServerInfoAnswer;
+    MessageType IMessage.Type => MessageType.ServerInfo;
 
     public ServerInfo(string hash, string address, int port, string psw)
     {

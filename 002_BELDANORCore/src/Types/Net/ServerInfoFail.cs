@@ -7,7 +7,7 @@ using System.IO;
 public struct ServerInfoFail : IMessage
 {
     public readonly string ErrorMessage { get; init; }
-    MessageType IMessage.Type => MessageType.RequestServerInfoFail;
+    MessageType IMessage.Type => MessageType.ServerInfoFail;
 
     public ServerInfoFail(string errorMessage)
     {

@@ -7,7 +7,7 @@ using System.IO;
 public struct ServerRequest : IMessage
 {
     public readonly string Password { get; init; }
-    MessageType IMessage.Type => MessageType.RequestServer;
+    MessageType IMessage.Type => MessageType.ServerRequest;
 
     public ServerRequest(string password)
     {

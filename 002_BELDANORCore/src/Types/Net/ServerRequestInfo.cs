@@ -7,7 +7,7 @@ using System.IO;
 public struct ServerRequestInfo : IMessage
 {
     public readonly string Hash { get; init; }
-    MessageType IMessage.Type => MessageType.RequestServerInfo;
+    MessageType IMessage.Type => MessageType.ServerRequestInfo;
 
     public ServerRequestInfo(string hash)
     {

@@ -5,7 +5,7 @@ namespace BELDANOR.Core.Types.Net;
 
 public readonly record struct Strategy : IMessage
 {
-    public MessageType Type => MessageType.StrategyEntry;
+    public MessageType Type => MessageType.Strategy;
 
     public DateTime TimeStamp { get; init; }
 

@@ -5,7 +5,7 @@ namespace BELDANOR.Core.Types.Net;
 /// </summary>
 public readonly record struct StrategySelectedDriverID(byte SelectedID) : IMessage
 {
-    public MessageType Type => MessageType.StrategyTargetSelected;
+    public MessageType Type => MessageType.StrategySelectedDriverID;
 
     public void ToNetBytes(BinaryWriter bw) => bw.Write(SelectedID);
     

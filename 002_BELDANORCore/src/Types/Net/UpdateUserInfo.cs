@@ -5,7 +5,7 @@ namespace BELDANOR.Core.Types.Net
     public struct UpdateUserInfo : IMessage
     {
         private readonly Driver driver;
-        private static readonly MessageType type = MessageType.UpdateUserInfo;
+        private static readonly MessageType type = MessageType.UserInfoUpdate;
 
         public MessageType Type => type;
         public readonly Driver Driver => driver;

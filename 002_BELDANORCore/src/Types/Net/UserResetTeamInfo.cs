@@ -6,7 +6,7 @@ namespace BELDANOR.Core.Types.Net
 {
     public readonly struct UserResetTeamInfo : IMessage, IEquatable<UserResetTeamInfo>
     {
-        public MessageType Type => MessageType.UserResetTeamInfo;
+        public MessageType Type => MessageType.ResetTeamInfo;
 
         public void ToNetBytes(BinaryWriter bw)
         {

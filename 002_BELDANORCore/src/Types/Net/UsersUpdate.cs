@@ -18,7 +18,7 @@ namespace BELDANOR.Core.Types.Net
         public List<Driver> Drivers { get => drivers; init => drivers = value; }
 
         public List<string> Spectators { get => spectators; init => spectators = value; }
-        public MessageType Type => MessageType.UsersUpdate;
+        public MessageType Type => MessageType.UserUpdate;
 
         public void ToNetBytes(BinaryWriter bw)
         {

@@ -12,7 +12,7 @@ namespace BELDANOR.Core.Types.Net;
 public readonly record struct WeatherForecast : IMessage
 {
   // Implement Interface IMessage
-  MessageType IMessage.Type => MessageType.WeatherForecast;
+  MessageType IMessage.Type => MessageType.WeatherInfo;
 
   /// <summary>
   /// Gets the in-game day time at which this forecast starts.

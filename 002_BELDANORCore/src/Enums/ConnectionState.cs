@@ -1,0 +1,10 @@
+namespace BELDANOR.Core.Enums
+{
+    public enum ConnectionState
+    {
+        Connecting,
+        Connected,
+        Disconnected,
+        Error
+    }
+}

@@ -1,0 +1,12 @@
+namespace BELDANOR.Core.Enums
+{
+    public enum Flags
+    {
+        None,
+        Green,
+        Yellow,
+        Blue,
+        Red,
+        White
+    }
+}

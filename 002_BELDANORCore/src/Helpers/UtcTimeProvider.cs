@@ -1,0 +1,6 @@
+namespace BELDANOR.Core.Helpers;
+
+public class UtcTimeProvider
+{
+    public DateTime GetUtcNow() => DateTime.UtcNow;
+}
