@@ -62,7 +62,7 @@ public sealed class Relay : IDisposable
             while (true)
             {
                 var client = await tcpListener.AcceptTcpClientAsync();
-                _ = Task.Run(() => Serve(client));
+                _ = Serve(client);
             }
         }
         catch (Exception e) when (e is SocketException or ObjectDisposedException)
@@ -71,13 +71,13 @@ public sealed class Relay : IDisposable
         }
     }
 
-    private void Serve(TcpClient client)
+    private async Task Serve(TcpClient client)
     {
         User? user = null;
         try
         {
             var stream = client.GetStream();
-            var request = ReadFrame(stream);
+            var request = await ReadFrame(stream);
             if ((MessageType)request[0] != MessageType.Connection)
                 return;
             var login = ConnectionRequest.FromNetBytes(Reader(request));
@@ -95,7 +95,7 @@ public sealed class Relay : IDisposable
 
             while (true)
             {
-                var message = ReadFrame(stream);
+                var message = await ReadFrame(stream);
                 switch ((MessageType)message[0])
                 {
                     case MessageType.HeartBeat:
@@ -203,12 +203,12 @@ public sealed class Relay : IDisposable
         }
     }
 
-    private static byte[] ReadFrame(NetworkStream stream)
+    private static async Task<byte[]> ReadFrame(NetworkStream stream)
     {
         var header = new byte[4];
-        stream.ReadExactly(header);
+        await stream.ReadExactlyAsync(header);
         var message = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
-        stream.ReadExactly(message);
+        await stream.ReadExactlyAsync(message);
         return message;
     }
 

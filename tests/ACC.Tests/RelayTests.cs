@@ -184,4 +184,34 @@ public sealed class RelayTests : IDisposable
         Assert.Equal([80f, 81, 82, 83], telemetry.TyreTemps);
         Assert.Equal((48f, 120f, 3), (telemetry.Fuel, telemetry.MaxFuel, telemetry.Position));
     }
+
+    [Fact]
+    public void TrackCutsOfTheTeammateAndFromTheGamesLog()
+    {
+        var teammate = LoggedIn("Jane");
+        var client = LoggedIn("John");
+        using var accService = new AccService(new AssettoCorsa());
+        var log = Path.GetTempFileName();
+        var kunosLog = new KunosLogService(log);
+        using var trackCut = new TrackCutService(new AccDataSourceService(accService, client.Net), new InGameService(accService), kunosLog);
+        var cuts = new ConcurrentQueue<TrackCutData>();
+        var boxThisLap = new ConcurrentQueue<TrackCutData>();
+        trackCut.TrackCut += cuts.Enqueue;
+        trackCut.BoxThisLap += boxThisLap.Enqueue;
+
+        teammate.Net.SendMessage(new Telemetry { TrackLimitWarnings = 2, TimeGained = "0.3" });
+        Eventually.True(() => !cuts.IsEmpty, "the teammate's track cut");
+        Assert.Equal((2, "0.3"), (cuts.First().WarningCount, cuts.First().TimeGain));
+
+        File.AppendAllText(log, "Server>[RACE LOGGING] >> Cut time +0.234 penalty added (2/3)\n");
+        Eventually.True(() => cuts.Count == 2, "the logged track cut");
+        Assert.Equal((1, "0.234"), (cuts.Last().WarningCount, cuts.Last().TimeGain));
+
+        File.AppendAllText(log, "Server>CameraOnBoard>CameraBase>KunosLogWarning>TRACK LIMITS! Car 7 T:52 LIMIT WARNINGS: 3/3 PENALTIES:   1\n");
+        Eventually.True(() => !boxThisLap.IsEmpty, "box this lap");
+        Assert.True(boxThisLap.First().BoxBoxBox);
+        Assert.True(kunosLog.TryReadLogFile(KunosLogType.Warning, out var warning));
+        Assert.Equal("1", warning.Match.Groups[2].Value);
+        kunosLog.Dispose();
+    }
 }

@@ -89,16 +89,16 @@ public sealed class ChannelTcp
         _heartBeatsSent.Clear();
     }
 
-    private void ReadMessages(NetworkStream stream)
+    private async Task ReadMessages(NetworkStream stream)
     {
         var header = new byte[4];
         try
         {
             while (true)
             {
-                stream.ReadExactly(header);
+                await stream.ReadExactlyAsync(header);
                 var message = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
-                stream.ReadExactly(message);
+                await stream.ReadExactlyAsync(message);
                 if (message.Length > 0 && message[0] == (byte)MessageType.HeartBeat)
                 {
                     OnHeartBeatEcho(message);
