@@ -280,7 +280,7 @@ public class CameraDataViewModel : KSObservableObject
 public class CameraDev
 {
     [JsonPropertyName("mapCarCameraData")]
-    public Dictionary<string, CarData> MapCarCameraData { get; set; }=null!;
+    public Dictionary<string, CarData> MapCarCameraData { get; set; }=new();
 }
 
 public class CarData

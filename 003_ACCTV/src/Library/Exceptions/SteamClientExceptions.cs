@@ -2,26 +2,26 @@ using System;
 
 namespace ACCTV.Library.Exceptions
 {
-    class SteamClientExceptions
+    public class SteamClientException : Exception
     {
     }
 
-    public class SteamNotRunningException : Exception
+    public class SteamNotRunningException : SteamClientException
     {
         public SteamNotRunningException() : base() { }
     }
 
-    public class SteamNotFoundException : Exception
+    public class SteamNotFoundException : SteamClientException
     {
         public SteamNotFoundException() : base() { }
     }
 
-    public class SteamDllNotFoundException : Exception
+    public class SteamDllNotFoundException : SteamClientException
     {
         public SteamDllNotFoundException() : base() { }
     }
 
-    public class SteamFunctionsNotFoundException : Exception
+    public class SteamFunctionsNotFoundException : SteamClientException
     {
         public SteamFunctionsNotFoundException() : base() { }
     }

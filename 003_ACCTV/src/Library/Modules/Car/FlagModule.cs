@@ -33,7 +33,7 @@ namespace ACCTV.Library.Modules.Car
             double yellowFlagThreshold = double.NaN;
             double whiteFlagThreshold = double.NaN;
             double avgKphMinisector = double.NaN;
-            if (Racing && CarLocation != CarLocation.Pit)
+            if (Racing && CarLocation != CarLocation.PitLane)
             {
                 KeyValuePair<float, List<int>> keyValuePair = AvgSplineKph.OrderBy(ask => Math.Abs(ask.Key - SplinePosition)).First();
                 nextSpline = keyValuePair.Key;
@@ -60,12 +60,12 @@ namespace ACCTV.Library.Modules.Car
                 yellowFlagThreshold = !double.IsNaN(avgKphMinisector) ? avgKphMinisector * thresholdYel : double.NaN;
                 whiteFlagThreshold = !double.IsNaN(avgKphMinisector) ? avgKphMinisector * thresholdWhite : double.NaN;
             }
-            if (CarLocation is CarLocation.Pit or CarLocation.PitEntry or CarLocation.PitExit || (double.IsNaN(yellowFlagThreshold) && Kph > YellowFlagThreshold || Kph > yellowFlagThreshold && Gear > 0))
+            if (CarLocation is CarLocation.PitLane or CarLocation.PitEntry or CarLocation.PitExit || (double.IsNaN(yellowFlagThreshold) && Kph > YellowFlagThreshold || Kph > yellowFlagThreshold && Gear > 0))
             {
                 Flags.AboveYellowThreshold = Now;
-                if (CarLocation is CarLocation.Pit or CarLocation.PitEntry or CarLocation.PitExit || (double.IsNaN(whiteFlagThreshold) && Kph > WhiteFlagThreshold || Kph > whiteFlagThreshold))
+                if (CarLocation is CarLocation.PitLane or CarLocation.PitEntry or CarLocation.PitExit || (double.IsNaN(whiteFlagThreshold) && Kph > WhiteFlagThreshold || Kph > whiteFlagThreshold))
                 {
-                    if (CarLocation is CarLocation.Pit or CarLocation.PitEntry or CarLocation.PitExit)
+                    if (CarLocation is CarLocation.PitLane or CarLocation.PitEntry or CarLocation.PitExit)
                     {
                         Flags.WhiteFlagDelayActive = false;
                         Flags.AboveWhiteThreshold = Now;

@@ -39,7 +39,7 @@ public class PositionModule
             {
                 if (raceTimeOver)
                 {
-                    if (raceSessionType == RaceSessionType.Race)
+                    if (raceSessionType == RaceSessionType.RACE)
                     {
                         if (position == 1)
                         {
@@ -112,7 +112,7 @@ public class PositionModule
                 Laps = -1;
         }
 
-        if (hasPorted && Laps == 0 && SplinePosition > 0.9 && raceSessionType == RaceSessionType.Race)
+        if (hasPorted && Laps == 0 && SplinePosition > 0.9 && raceSessionType == RaceSessionType.RACE)
             Laps = -2;
 
         if (Racing) this.CalculatedPosition = this.SplinePosition != 0 ? Laps + this.SplinePosition : CalculatedPosition;

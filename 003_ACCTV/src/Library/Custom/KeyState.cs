@@ -1,0 +1,13 @@
+namespace ACCTV.Library.Custom;
+
+/// <summary>
+/// State of an activation key, as the licence server answers it
+/// </summary>
+public enum KeyState
+{
+    Valid,
+    Error,
+    Expired,
+    ActivationLimitReached,
+    NotActivated
+}

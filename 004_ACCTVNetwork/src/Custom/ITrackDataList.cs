@@ -1,0 +1,7 @@
+namespace ACCTV.Network.Custom
+{
+    public interface ITrackDataList
+    {
+        IReadOnlyList<TrackData> Tracks { get; }
+    }
+}
