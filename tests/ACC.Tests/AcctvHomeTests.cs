@@ -63,6 +63,7 @@ public class AcctvHomeTests
         var directory = Path.Combine(new TempHome().Path, "settings");
         var settings = new Settings<AppSettings>(directory, "app.json");
         Assert.True(settings.Created);
+        Assert.True(Directory.Exists(directory));
         Assert.True(File.Exists($"{directory}\\app.json"));
         Assert.Equal(("dark", 0), (settings.Default.Theme, settings.Default.Volume));
 

@@ -6,6 +6,7 @@ using ACCTV.Network.Structs;
 using BELDANOR.Core.Enums;
 using BELDANOR.Core.Helpers;
 using BELDANOR.Core.Manager;
+using BELDANOR.Core.Services.Hud;
 using BELDANOR.Core.Services.Networking;
 using BELDANOR.Core.Types;
 using BELDANOR.Core.Types.Net;
@@ -171,5 +172,21 @@ public class BeldanorTypesTests
         Assert.True(race.IsRace);
         Assert.False(race.IsQualy || race.IsPractice || race.IsDefault);
         Assert.True(new SessionTypeData(new RealtimeUpdate { SessionType = RaceSessionType.DEFAULT }).IsDefault);
+    }
+
+    [Fact]
+    public void PitStopTimeOfTheMfdAndOfATeammatesStrategy()
+    {
+        var car = new AccData(new Graphics { currentTyreSet = 2, mfdTyreSet = 2, mfdFuelToAdd = 45 }, default,
+            new Physics { CarDamage = [10, 10, 0, 0, 20], suspensionDamage = [0, 0.1f, 0, 0] }, default, AC_STATUS.AC_LIVE);
+
+        Assert.Equal(45 / PitTimeCalculator.RefuelLitresPerSecond, PitTimeCalculator.CalculatePitTime(car));
+        Assert.Equal(0, PitTimeCalculator.CalculatePitTime(car, null));
+
+        var strategy = new Strategy { Fuel = 30, ChangeTyre = true, ChangeBodyWork = true };
+        Assert.Equal(PitTimeCalculator.TyreChangeSeconds + 20 * PitTimeCalculator.BodyworkRepairSecondsPerDamage,
+            PitTimeCalculator.CalculatePitTime(car, strategy), 3);
+        Assert.Equal(120 / PitTimeCalculator.RefuelLitresPerSecond + 0.1f * PitTimeCalculator.SuspensionRepairSecondsPerDamage,
+            PitTimeCalculator.CalculatePitTime(car, new Strategy { Fuel = 120, ChangeSuspension = true }), 3);
     }
 }

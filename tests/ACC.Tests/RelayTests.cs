@@ -190,7 +190,8 @@ public sealed class RelayTests : IDisposable
     {
         var teammate = LoggedIn("Jane");
         var client = LoggedIn("John");
-        using var accService = new AccService(new AssettoCorsa());
+        var acc = new AssettoCorsa();
+        using var accService = new AccService(acc);
         var log = Path.GetTempFileName();
         var kunosLog = new KunosLogService(log);
         using var trackCut = new TrackCutService(new AccDataSourceService(accService, client.Net), new InGameService(accService), kunosLog);
@@ -202,9 +203,19 @@ public sealed class RelayTests : IDisposable
         teammate.Net.SendMessage(new Telemetry { TrackLimitWarnings = 2, TimeGained = "0.3" });
         Eventually.True(() => !cuts.IsEmpty, "the teammate's track cut");
         Assert.Equal((2, "0.3"), (cuts.First().WarningCount, cuts.First().TimeGain));
+        teammate.Net.SendMessage(new Telemetry { TrackLimitWarnings = 2, TimeGained = "0.3" });
+        Thread.Sleep(300);
+        Assert.Single(cuts);
+        // leaving the game (InGameService's NotInGame) makes the same count a new track cut
+        acc.Write(new Graphics { Status = AC_STATUS.AC_LIVE });
+        Thread.Sleep(300);
+        acc.Write(new Graphics { Status = AC_STATUS.AC_OFF });
+        Thread.Sleep(300);
+        teammate.Net.SendMessage(new Telemetry { TrackLimitWarnings = 2, TimeGained = "0.3" });
+        Eventually.True(() => cuts.Count == 2, "the track cut after leaving the game");
 
         File.AppendAllText(log, "Server>[RACE LOGGING] >> Cut time +0.234 penalty added (2/3)\n");
-        Eventually.True(() => cuts.Count == 2, "the logged track cut");
+        Eventually.True(() => cuts.Count == 3, "the logged track cut");
         Assert.Equal((1, "0.234"), (cuts.Last().WarningCount, cuts.Last().TimeGain));
 
         File.AppendAllText(log, "Server>CameraOnBoard>CameraBase>KunosLogWarning>TRACK LIMITS! Car 7 T:52 LIMIT WARNINGS: 3/3 PENALTIES:   1\n");
