@@ -21,13 +21,17 @@ public class HudServicesTests
     public void CarStateReportsEngineAndPitLimiterChanges()
     {
         using var rig = new GameRig();
+        // the service starts once the game's pages are live, as the empty pages before count as FinalFF 0
+        var live = false;
+        rig.AccService.AccData10Hz += data => live |= data.Physics.FinalFF > 0;
+        rig.Write(LivePhysics with { PitLimiterOn = 1 }, LiveGraphics(At(0, 0, 0)));
+        Eventually.True(() => live, "the live pages");
         var carState = new CarStateService(rig.DataSource);
         var engine = new ConcurrentQueue<bool>();
         var limiter = new ConcurrentQueue<bool>();
         carState.EngineRunning += engine.Enqueue;
         carState.PitLimiter += limiter.Enqueue;
 
-        rig.Write(LivePhysics with { PitLimiterOn = 1 }, LiveGraphics(At(0, 0, 0)));
         Eventually.True(() => limiter.Count == 1, "the limiter on");
         Thread.Sleep(300);
         rig.Write(LivePhysics with { isEngineRunning = 0, PitLimiterOn = 1 }, LiveGraphics(At(0, 0, 0)));

@@ -194,7 +194,12 @@ public sealed class RelayTests : IDisposable
         using var accService = new AccService(acc);
         var log = Path.GetTempFileName();
         var kunosLog = new KunosLogService(log);
-        using var trackCut = new TrackCutService(new AccDataSourceService(accService, client.Net), new InGameService(accService), kunosLog);
+        var inGame = new InGameService(accService);
+        using var trackCut = new TrackCutService(new AccDataSourceService(accService, client.Net), inGame, kunosLog);
+        var seenLive = false;
+        var leftGame = false;
+        accService.AccData10Hz += data => seenLive |= data.GameStatus == AC_STATUS.AC_LIVE;
+        inGame.NotInGame += () => leftGame = true;
         var cuts = new ConcurrentQueue<TrackCutData>();
         var boxThisLap = new ConcurrentQueue<TrackCutData>();
         trackCut.TrackCut += cuts.Enqueue;
@@ -208,9 +213,9 @@ public sealed class RelayTests : IDisposable
         Assert.Single(cuts);
         // leaving the game (InGameService's NotInGame) makes the same count a new track cut
         acc.Write(new Graphics { Status = AC_STATUS.AC_LIVE });
-        Thread.Sleep(300);
+        Eventually.True(() => seenLive, "the game going live");
         acc.Write(new Graphics { Status = AC_STATUS.AC_OFF });
-        Thread.Sleep(300);
+        Eventually.True(() => leftGame, "leaving the game");
         teammate.Net.SendMessage(new Telemetry { TrackLimitWarnings = 2, TimeGained = "0.3" });
         Eventually.True(() => cuts.Count == 2, "the track cut after leaving the game");
 
