@@ -5,8 +5,8 @@ namespace ACCTV.Library.Custom;
 /// </summary>
 public enum KeyState
 {
-    Valid,
     Error,
+    Valid,
     Expired,
     ActivationLimitReached,
     NotActivated
