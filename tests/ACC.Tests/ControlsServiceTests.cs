@@ -24,6 +24,7 @@ public class ControlsServiceTests
         Assert.Empty(errors);
 
         Assert.Equal("NULL", controls.FindKeyboardKey("TTCC_WIPERS"));
-        Assert.Equal(["TTCC_WIPERS was not returned!"], errors);
+        Assert.Equal("NULL", controls.FindKeyboardKey<object>("TTCC_WIPERS")!.key);
+        Assert.Equal(["TTCC_WIPERS was not returned!", "TTCC_WIPERS was not returned!"], errors);
     }
 }

@@ -219,6 +219,24 @@ public class HudServicesTests
     }
 
     [Fact]
+    public void PitBoxOutsideARaceIsTurnedTowardsThePitLane()
+    {
+        using var rig = new GameRig();
+        using var pitInfo = new PitInfoService(rig.DataSource, rig.AccService, rig.Net, rig.BroadcastApi, rig.Time);
+        var updates = new ConcurrentQueue<PitInfoUpdate>();
+        pitInfo.PitInfoUpdated += updates.Enqueue;
+        var dataSeen = new ConcurrentQueue<AccData>();
+        rig.DataSource.TelemetryAccData += dataSeen.Enqueue;
+
+        // not a race (the pages' session is not AC_RACE), at monza, whose pit lane is on the right
+        rig.Write(LivePhysics with { Heading = 0.5f }, LiveGraphics(At(0, 0, 0)));
+        Eventually.True(() => dataSeen.Any(d => d.GameStatus == AC_STATUS.AC_LIVE), "the box set up");
+        rig.Write(LivePhysics with { Heading = 0.5f, SpeedKmh = 60 }, LiveGraphics(At(0, 0, 100)) with { isInPitLane = 1 });
+        Eventually.True(() => updates.Any(u => u.IsInPitLane), "the pit entry");
+        Assert.Equal(45f, updates.First(u => u.IsInPitLane).AngleToBox, 3);
+    }
+
+    [Fact]
     public void TrackPlotterSavesTheLapOnTheDesktop()
     {
         using var rig = new GameRig("Desktop");

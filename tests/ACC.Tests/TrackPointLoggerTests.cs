@@ -25,9 +25,9 @@ public class TrackPointLoggerTests
         acc.Write(LiveGraphics(At(2, 0, 50)));
         Eventually.True(() => logger.TrackLoaded == track, "the track points");
 
-        Assert.Equal(new TrackPosition(1, 7, 10, 5), logger.CheckTrackPosition2(new NetVec3(2, 0, 50)));
-        Assert.Equal(new TrackPosition(-1, 3, 10, 5), logger.CheckTrackPosition2(new NetVec3(-8, 0, 50)));
-        Eventually.True(() => positions.Any(p => p is { PositionSign: 1, Distance: 7, DistanceL: 10, DistanceR: 5 }), "the player's position");
+        Assert.Equal(new TrackPosition(1, 2, 5, 5), logger.CheckTrackPosition2(new NetVec3(2, 0, 50)));
+        Assert.Equal(new TrackPosition(-1, 8, 5, 5), logger.CheckTrackPosition2(new NetVec3(-8, 0, 50)));
+        Eventually.True(() => positions.Any(p => p is { PositionSign: 1, Distance: 2, DistanceL: 5, DistanceR: 5 }), "the player's position");
 
         acc.Write(new StaticInfo { Track = "nowhere" });
         Eventually.True(() => logger.CheckTrackPosition2(new NetVec3(2, 0, 50)) == default, "no points for a track without files");

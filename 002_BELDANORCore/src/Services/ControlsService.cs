@@ -77,7 +77,7 @@ namespace BELDANOR.Core.Services
         public Key1? FindKeyboardKey<T>(string actionType)
         {
             _config = LoadACCControlJson();
-            var key = new Key1();
+            var key = new Key1 { key = "NULL" };
             if (_config is null)
             {
                 key.key = "NULL";

@@ -110,9 +110,9 @@ public sealed class TrackPointLogger : IDisposable
 			return default;
 		}
 
-		var (centerPositionPoint, distanceCenter, positionSign, centerOrientationRad) = GetClosestSegmentData(point, currentTrackPointsLeft);
-		var (_, distanceLeft, _, _) = GetClosestSegmentData(centerPositionPoint, currentTrackPointsRight);
-		var (_, distanceRight, _, _) = GetClosestSegmentData(centerPositionPoint, currentTrackPointsCenter);
+		var (centerPositionPoint, distanceCenter, positionSign, centerOrientationRad) = GetClosestSegmentData(point, currentTrackPointsCenter);
+		var (_, distanceLeft, _, _) = GetClosestSegmentData(centerPositionPoint, currentTrackPointsLeft);
+		var (_, distanceRight, _, _) = GetClosestSegmentData(centerPositionPoint, currentTrackPointsRight);
 
 		TriggerEvent(positionSign, distanceCenter, distanceLeft, distanceRight);
 		return new TrackPosition(positionSign, distanceCenter, distanceLeft, distanceRight, centerOrientationRad);

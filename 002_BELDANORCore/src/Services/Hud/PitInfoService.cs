@@ -242,7 +242,7 @@ namespace BELDANOR.Core.Services.Hud
                 Log.Error("Track {} not found", trackName.ToLower());
             }
             int num = (int)trackInfo.PitLanePosition;
-            _boxHeading = ((_accData?.Graphics.session == AC_SESSION_TYPE.AC_RACE) ? boxYaw : BeldaNorMath.ClampToPi(boxYaw + (float)num * 45f));
+            _boxHeading = ((_accData?.Graphics.session == AC_SESSION_TYPE.AC_RACE) ? boxYaw : BeldaNorMath.ClampToPi(boxYaw + (float)num * 45f * MathF.PI / 180f));
             Log.Information("boxPosition: {} and boxHeading {}", _boxPosition, _boxHeading);
         }
 
