@@ -95,7 +95,9 @@ for (var step = 0; step < 10; step++)
 Drive(500, 200, 2000);
 Thread.Sleep(500);
 
-// a teammate's car through the team relay
+// the local game goes off; then the HUD follows a teammate's car, through the team relay
+var off = new ManualResetEventSlim();
+acc.Write(acc.ReadGraphics() with { Status = AC_STATUS.AC_OFF });
 using var relay = new Relay(0, "team");
 var teammate = new NetClient();
 var connected = new ManualResetEventSlim();
@@ -104,7 +106,11 @@ teammate.ConnectionStateChanged += (_, e) => { if (e.State == ConnectionState.Co
 var remote = new ManualResetEventSlim();
 dataSource.TelemetryAccData += data =>
 {
-    if (!data.IsRemote) return;
+    if (!data.IsRemote)
+    {
+        if (data.GameStatus == AC_STATUS.AC_OFF) off.Set();
+        return;
+    }
     Console.WriteLine($"Teammate: {data.StaticInfo.Track}, {data.Physics.SpeedKmh:0} km/h, {data.Physics.Fuel:0} l of fuel, P{data.Graphics.position}");
     remote.Set();
 };
@@ -113,6 +119,7 @@ connected.Wait(TimeSpan.FromSeconds(5));
 connected.Reset();
 teammate.Connect("127.0.0.1", relay.Port, "Teammate", "team");
 connected.Wait(TimeSpan.FromSeconds(5));
+off.Wait(TimeSpan.FromSeconds(5));
 teammate.SendMessage(new Telemetry { Track = "monza", Speed = 287, Fuel = 54, Position = 2 });
 remote.Wait(TimeSpan.FromSeconds(5));
 net.Disconnect();

@@ -154,17 +154,30 @@ public sealed class RelayTests : IDisposable
     }
 
     [Fact]
-    public void TeammatesCarComesOutAsRemoteAccData()
+    public void TheLocalGameWhileItRunsElseTheTeammatesCarAsRemoteAccData()
     {
         var teammate = LoggedIn("Jane");
         var client = LoggedIn("John");
-        using var accService = new AccService(new AssettoCorsa());
+        var acc = new AssettoCorsa();
+        using var accService = new AccService(acc);
         var dataSource = new AccDataSourceService(accService, client.Net);
-        var remote = new ConcurrentQueue<AccData>();
-        dataSource.TelemetryAccData += data => { if (data.IsRemote) remote.Enqueue(data); };
+        var handedOn = new ConcurrentQueue<AccData>();
+        dataSource.TelemetryAccData += handedOn.Enqueue;
+        var ticks = 0;
+        accService.AccData10Hz += _ => Interlocked.Increment(ref ticks);
         var received = new ConcurrentQueue<TelemetryEventArgs>();
         client.Net.TelemetryReceived += (_, e) => received.Enqueue(e);
 
+        // the local game is live: the teammate's telemetry (handled before `received` sees it) is not handed on
+        acc.Write(new Graphics { Status = AC_STATUS.AC_LIVE });
+        Eventually.True(() => handedOn.Any(d => d.GameStatus == AC_STATUS.AC_LIVE), "the live game");
+        teammate.Net.SendMessage(new Telemetry { Track = "imola" });
+        Eventually.True(() => received.Count == 1, "the telemetry");
+        Assert.DoesNotContain(handedOn, d => d.IsRemote);
+
+        // the local game is off: the teammate's data only, once it arrives
+        acc.Write(new Graphics { Status = AC_STATUS.AC_OFF });
+        Eventually.True(() => handedOn.Last().GameStatus == AC_STATUS.AC_OFF, "the game off");
         teammate.Net.SendMessage(new Telemetry
         {
             Track = "spa", Speed = 212, Fuel = 48, MaxFuel = 120, InPitLane = true, GameStatus = AC_STATUS.AC_LIVE,
@@ -172,17 +185,25 @@ public sealed class RelayTests : IDisposable
             TyreTemp = new Wheels(80, 81, 82, 83), TrackLimitWarnings = 2, TimeGained = "0.4", Position = 3,
         });
 
-        Eventually.True(() => !remote.IsEmpty, "the teammate's AccData");
-        var data = remote.First();
+        Eventually.True(() => handedOn.Any(d => d.IsRemote), "the teammate's AccData");
+        var seenTicks = Volatile.Read(ref ticks);
+        Eventually.True(() => Volatile.Read(ref ticks) > seenTicks + 2, "more local reads");
+        var remote = handedOn.SkipWhile(d => !d.IsRemote).ToList();
+        Assert.All(remote, d => Assert.True(d.IsRemote));
+        var data = remote[0];
         Assert.Equal(("spa", 212f, 48f, 120f, 1), (data.StaticInfo.Track, data.Physics.SpeedKmh, data.Physics.Fuel, data.StaticInfo.MaxFuel, data.Graphics.isInPitLane));
         Assert.Equal(AC_STATUS.AC_LIVE, data.GameStatus);
         Assert.Equal((10f, 2f, -30f), (data.Graphics.carCoordinates[0].x, data.Graphics.carCoordinates[0].y, data.Graphics.carCoordinates[0].z));
         Assert.Equal([27.1f, 27.2f, 27.3f, 27.4f], data.Physics.WheelsPressure);
         Assert.Equal(((byte)2, "0.4"), (data.Custom.TrackLimitWarnings, data.Custom.TimeGained));
 
-        var telemetry = TelemetryManager.CreateTelementry(received.First(), true);
+        var telemetry = TelemetryManager.CreateTelementry(received.Last(), true);
         Assert.Equal([80f, 81, 82, 83], telemetry.TyreTemps);
         Assert.Equal((48f, 120f, 3), (telemetry.Fuel, telemetry.MaxFuel, telemetry.Position));
+
+        // the local game runs again
+        acc.Write(new Graphics { Status = AC_STATUS.AC_LIVE });
+        Eventually.True(() => handedOn.Last() is { IsRemote: false, GameStatus: AC_STATUS.AC_LIVE }, "the local data again");
     }
 
     [Fact]
@@ -194,8 +215,10 @@ public sealed class RelayTests : IDisposable
         using var accService = new AccService(acc);
         var log = Path.GetTempFileName();
         var kunosLog = new KunosLogService(log);
+        // the data source reads each tick before InGameService: once NotInGame is raised, it takes the teammate's data
+        var dataSource = new AccDataSourceService(accService, client.Net);
         var inGame = new InGameService(accService);
-        using var trackCut = new TrackCutService(new AccDataSourceService(accService, client.Net), inGame, kunosLog);
+        using var trackCut = new TrackCutService(dataSource, inGame, kunosLog);
         var seenLive = false;
         var leftGame = false;
         accService.AccData10Hz += data => seenLive |= data.GameStatus == AC_STATUS.AC_LIVE;

@@ -6,7 +6,8 @@ using Telemetry = BELDANOR.Core.Types.Net.Telemetry;
 namespace BELDANOR.Core.Services;
 
 /// <summary>
-/// The car data the HUD shows: this machine's game, and a teammate's car when its telemetry arrives
+/// The car data the HUD shows, one car at a time: this machine's game while it runs; while it is off, a teammate's car
+/// once its telemetry arrives, until the local game runs again
 /// </summary>
 public sealed class AccDataSourceService
 {
@@ -15,10 +16,37 @@ public sealed class AccDataSourceService
     /// </summary>
     public event Action<AccData>? TelemetryAccData;
 
+    private readonly object _sourceLock = new();
+    private bool _localRunning;
+    private bool _remote;
+
     public AccDataSourceService(AccService accService, NetClient netClient)
     {
-        accService.AccData10Hz += data => TelemetryAccData?.Invoke(data);
-        netClient.TelemetryReceived += (_, e) => TelemetryAccData?.Invoke(FromTelemetry(e.Telemetry));
+        accService.AccData10Hz += OnLocal;
+        netClient.TelemetryReceived += (_, e) => OnRemote(e.Telemetry);
+    }
+
+    private void OnLocal(AccData data)
+    {
+        lock (_sourceLock)
+        {
+            _localRunning = data.GameStatus != AC_STATUS.AC_OFF;
+            if (_localRunning)
+                _remote = false;
+            if (!_remote)
+                TelemetryAccData?.Invoke(data);
+        }
+    }
+
+    private void OnRemote(Telemetry telemetry)
+    {
+        lock (_sourceLock)
+        {
+            if (_localRunning)
+                return;
+            _remote = true;
+            TelemetryAccData?.Invoke(FromTelemetry(telemetry));
+        }
     }
 
     private static AccData FromTelemetry(Telemetry t)
