@@ -1,7 +1,8 @@
 // Stand-in for the team relay server that NetClient talks to; the team's server is not part of the project.
 // It does a relay's work over the message types of BELDANOR.Core: a client logs in over TCP with the password,
-// heartbeats are echoed, each client's UDP endpoint is kept from its ConnectionUDP, every client gets the users
-// list when someone joins or leaves, and every other message goes on to the other logged-in clients
+// heartbeats are echoed, each client's UDP endpoint is kept from its ConnectionUDP, a client that sends its
+// UpdateUserInfo is listed under Drivers (the others under Spectators), every client gets the users list when someone
+// joins, leaves or sends UpdateUserInfo, and every other message goes on to the other logged-in clients
 // (TCP to TCP, UDP to their UDP endpoints). TCP frames carry a 4-byte big-endian length before each message.
 using System.Buffers.Binary;
 using System.Net;
@@ -18,6 +19,7 @@ public sealed class Relay : IDisposable
         public string Name { get; } = name;
         public TcpClient Tcp { get; } = tcp;
         public IPEndPoint? UdpEndPoint { get; set; }
+        public Driver? Driver { get; set; }
     }
 
     /// <summary>
@@ -103,6 +105,11 @@ public sealed class Relay : IDisposable
                         break;
                     case MessageType.Disconnection:
                         return;
+                    case MessageType.UserInfoUpdate:
+                        lock (users)
+                            user.Driver = UpdateUserInfo.FromNetBytes(Reader(message)).Driver;
+                        SendUsersList();
+                        break;
                     default:
                         foreach (var other in Others(user))
                             SendTcp(other.Tcp, message);
@@ -180,9 +187,14 @@ public sealed class Relay : IDisposable
     private void SendUsersList()
     {
         User[] loggedIn;
+        UsersUpdate usersUpdate;
         lock (users)
+        {
             loggedIn = users.ToArray();
-        var list = Frame(new UsersUpdate([], loggedIn.Select(u => u.Name).ToList()));
+            usersUpdate = new UsersUpdate(loggedIn.Where(u => u.Driver is not null).Select(u => u.Driver!.Value).ToList(),
+                loggedIn.Where(u => u.Driver is null).Select(u => u.Name).ToList());
+        }
+        var list = Frame(usersUpdate);
         foreach (var user in loggedIn)
             SendTcp(user.Tcp, list);
     }

@@ -25,12 +25,12 @@ public sealed class RelayTests : IDisposable
     {
         public NetClient Net { get; } = new();
         public ConcurrentQueue<ConnectionStateEventArgs> States { get; } = new();
-        public ConcurrentQueue<List<string>> Users { get; } = new();
+        public ConcurrentQueue<UsersUpdate> Users { get; } = new();
 
         public Client()
         {
             Net.ConnectionStateChanged += (_, e) => States.Enqueue(e);
-            Net.UsersUpdated += (_, e) => Users.Enqueue(e.UsersUpdate.Spectators);
+            Net.UsersUpdated += (_, e) => Users.Enqueue(e.UsersUpdate);
         }
 
         public bool Has(ConnectionState state) => States.Any(s => s.State == state);
@@ -52,7 +52,7 @@ public sealed class RelayTests : IDisposable
         Assert.Equal([ConnectionState.Connecting, ConnectionState.Connected], client.States.Select(s => s.State));
         Assert.True(client.Net.IsConnected);
         Assert.Equal("Jane", client.Net.Username);
-        Eventually.True(() => client.Users.Any(u => u.SequenceEqual(["Jane"])), "the users list");
+        Eventually.True(() => client.Users.Any(u => u.Spectators.SequenceEqual(["Jane"])), "the users list");
     }
 
     [Fact]
@@ -78,7 +78,7 @@ public sealed class RelayTests : IDisposable
     {
         var sender = LoggedIn("Jane");
         var receiver = LoggedIn("John");
-        Eventually.True(() => receiver.Users.Any(u => u.SequenceEqual(["Jane", "John"])), "both users in the list");
+        Eventually.True(() => receiver.Users.Any(u => u.Spectators.SequenceEqual(["Jane", "John"])), "both users in the list");
 
         var received = new ConcurrentQueue<object>();
         var net = receiver.Net;
@@ -142,10 +142,16 @@ public sealed class RelayTests : IDisposable
     {
         var leaving = LoggedIn("Jane");
         var staying = LoggedIn("John");
-        Eventually.True(() => staying.Users.Any(u => u.Count == 2), "both users in the list");
+        Eventually.True(() => staying.Users.Any(u => u.Spectators.Count == 2), "both users in the list");
+
+        // a user that sends its driver info is listed under Drivers, for every client
+        var jane = new Driver("Jane", "Doe", 7);
+        leaving.Net.SendMessage(new UpdateUserInfo(jane));
+        foreach (var client in new[] { leaving, staying })
+            Eventually.True(() => client.Users.Any(u => u.Drivers.SequenceEqual([jane]) && u.Spectators.SequenceEqual(["John"])), "Jane as a driver");
 
         leaving.Net.Disconnect();
-        Eventually.True(() => staying.Users.Last().SequenceEqual(["John"]), "the shorter users list");
+        Eventually.True(() => staying.Users.Last() is { Drivers: [], Spectators: ["John"] }, "the shorter users list");
         Eventually.True(() => leaving.Has(ConnectionState.Disconnected), "the leaver disconnected");
 
         relay.Dispose();
