@@ -15,7 +15,7 @@ public class AcctvHomeTests
     [Fact]
     public void OnboardCamerasWrittenOnlyWithFourChosen()
     {
-        var home = new TempHome("Documents");
+        using var home = new TempHome("Documents");
         var file = Path.Combine(home.Path, "Documents", "Assetto Corsa Competizione\\Config\\cameraDev.json");
         var entry = Assembly.GetEntryAssembly();
         // the app embeds its cameraDev.json; here the test assembly does
@@ -60,7 +60,8 @@ public class AcctvHomeTests
     [Fact]
     public void SettingsCreatedUpgradedSavedAndReadBack()
     {
-        var directory = Path.Combine(new TempHome().Path, "settings");
+        using var home = new TempHome();
+        var directory = Path.Combine(home.Path, "settings");
         var settings = new Settings<AppSettings>(directory, "app.json");
         Assert.True(settings.Created);
         Assert.True(Directory.Exists(directory));
@@ -82,7 +83,7 @@ public class AcctvHomeTests
     [Fact]
     public void LoginFileRoundTripAndUpgradeFromTheOldAppName()
     {
-        var home = new TempHome(".local/share");
+        using var home = new TempHome(".local/share");
         var key = Guid.NewGuid();
 
         Assert.Equal("", AppSettingsExtensions.LoadLoginFile("ACCTV"));

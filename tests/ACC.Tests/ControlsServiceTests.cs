@@ -9,7 +9,8 @@ public class ControlsServiceTests
     [Fact]
     public void FindsTheKeyBoundToAnAction()
     {
-        new TempHome("Documents").Write("Documents/Assetto Corsa Competizione/Config/controls.json", """
+        using var home = new TempHome("Documents");
+        home.Write("Documents/Assetto Corsa Competizione/Config/controls.json", """
             { "keyboardSettings": { "raceCommandButtonList": [
                 { "actionType": "TTCC_PITLIMITER", "key": { "key": "L", "bAlt": true } },
                 { "actionType": "TTCC_LIGHTS", "key": { "key": "K" } } ] } }

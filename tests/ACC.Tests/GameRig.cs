@@ -37,7 +37,11 @@ internal sealed class GameRig : IDisposable
         DataSource = new AccDataSourceService(AccService, Net);
     }
 
-    public void Dispose() => AccService.Dispose();
+    public void Dispose()
+    {
+        AccService.Dispose();
+        Home.Dispose();
+    }
 
     /// <summary>
     /// Writes the pages of a live session on the track, the player's car first in carCoordinates

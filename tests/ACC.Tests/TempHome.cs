@@ -2,9 +2,9 @@ namespace ACC.Tests;
 
 /// <summary>
 /// Points HOME at a new temporary folder with the given sub-folders; .NET gives "" for a special folder that does not exist.
-/// Tests that use it share the collection "Home", so that they do not run side by side.
+/// Tests that use it share the collection "Home", so that they do not run side by side. Dispose deletes the folder.
 /// </summary>
-public sealed class TempHome
+public sealed class TempHome : IDisposable
 {
     public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "home-" + System.IO.Path.GetRandomFileName());
 
@@ -21,5 +21,11 @@ public sealed class TempHome
         Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file)!);
         File.WriteAllText(file, content);
         return file;
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(Path))
+            Directory.Delete(Path, true);
     }
 }
