@@ -5,45 +5,25 @@ namespace AssettoCorsaSharedMemory;
 public enum AC_STATUS
 {
     AC_OFF,
-    AC_REPLAY,
-    AC_LIVE,
+    AC_LIVE = 2,
     AC_PAUSE
 }
 
 public enum AC_SESSION_TYPE
 {
-    AC_PRACTICE,
-    AC_QUALIFY,
-    AC_RACE
+    AC_RACE = 2
 }
 
 public enum ACC_TRACK_GRIP_STATUS
 {
-    ACC_GREEN,
-    ACC_FAST,
-    ACC_OPTIMUM,
-    ACC_GREASY,
-    ACC_DAMP,
-    ACC_WET,
-    ACC_FLOODED
 }
 
 public enum ACC_RAIN_INTENSITY
 {
-    ACC_NO_RAIN,
-    ACC_DRIZZLE,
-    ACC_LIGHT_RAIN,
-    ACC_MEDIUM_RAIN,
-    ACC_HEAVY_RAIN,
-    ACC_THUNDERSTORM
 }
 
 public enum AC_PENALTY_TYPE
 {
-    None,
-    DriveThrough,
-    StopAndGo,
-    Disqualified
 }
 
 public struct accVec3

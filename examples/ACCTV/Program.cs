@@ -43,7 +43,7 @@ foreach (var (seconds, spline, kph) in updates)
 var onboard = new CameraSetViewModel("Onboard", "Onboard");
 onboard.Update(["Onboard0", "Onboard1", "Onboard2"]);
 onboard.SetActive("Onboard", "Onboard1");
-Console.WriteLine("Cameras: " + string.Join(", ", onboard.Cameras.Select(c => c.CameraName + (c.IsActive ? " (live)" : ""))));
+Console.WriteLine("Cameras: " + string.Join(", ", onboard.Cameras.Cast<CameraViewModel>().Select(c => c.CameraName + (c.IsActive ? " (live)" : ""))));
 
 foreach (var track in new TrackDataList().Tracks.OrderBy(t => t.TrackId))
     Console.WriteLine($"Track {track.TrackId}: {track.TrackName}, pit lane {track.PitlaneTime} s, lap {track.AverageLaptime} s, {track.Turns.Count} turns");

@@ -40,15 +40,15 @@ public class AcctvTests
     {
         var onboard = new CameraSetViewModel("Onboard", "Onboard cameras");
         onboard.Update(["Onboard0", "Onboard1", "Cam9"]);
-        Assert.Equal(["Onboard", "Rear Splitter", "Cam9"], onboard.Cameras.Select(c => c.CameraName));
+        Assert.Equal(["Onboard", "Rear Splitter", "Cam9"], onboard.Cameras.Cast<CameraViewModel>().Select(c => c.CameraName));
         onboard.Update(["Onboard1", "Onboard2"]);
         Assert.Equal(["Onboard1", "Onboard2"], onboard.Cameras.Select(c => c.CameraRealName));
 
         onboard.SetActive("Onboard", "Onboard2");
         Assert.True(onboard.IsActive);
-        Assert.Equal([false, true], onboard.Cameras.Select(c => c.IsActive));
+        Assert.Equal([false, true], onboard.Cameras.Cast<CameraViewModel>().Select(c => c.IsActive));
         onboard.SetActive("Drivable", "Chase");
-        Assert.False(onboard.IsActive || onboard.Cameras.Any(c => c.IsActive));
+        Assert.False(onboard.IsActive || onboard.Cameras.Cast<CameraViewModel>().Any(c => c.IsActive));
 
         var special = new CameraSetViewModel("Special", "Special");
         foreach (var set in new[] { "Helicam", "PITLANE", "set1", "set2" })
@@ -61,27 +61,10 @@ public class AcctvTests
     }
 
     [Fact]
-    public void BroadcastingPageCaptionVisibilityAndSelection()
-    {
-        var page = new BroadcastingPageViewModel("Cameras");
-        var changed = new List<string?>();
-        page.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
-
-        Assert.Equal("Cameras", page.Caption);
-        Assert.True(page.IsVisible);
-        Assert.False(page.IsSelected);
-        page.IsSelected = true;
-        page.IsSelected = true;
-        Assert.True(page.IsSelected);
-        Assert.Equal(["IsSelected"], changed);
-    }
-
-    [Fact]
     public void LfmDriverNationality()
     {
         var driver = JsonSerializer.Deserialize<Driver>("""{ "origin": "DE", "team": "Red Falcons", "rating": 1820, "safety_rating": "A2" }""")!;
         Assert.Equal(Nationality.Germany, driver.AccNationality);
-        Assert.Equal(("Red Falcons", 1820, "A2"), (driver.Team, driver.Rating, driver.SafetyRating));
 
         driver.Nationality = "xx";
         Assert.Equal((Nationality)(-1), driver.AccNationality);

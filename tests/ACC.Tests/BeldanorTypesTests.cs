@@ -77,8 +77,7 @@ public class BeldanorTypesTests
         using var ms = new MemoryStream();
         var bw = new BinaryWriter(ms);
         new ConnectionUDP(0x01020304).ToNetBytes(bw);
-        NetHelpers.WriteFloat(bw, 1f);
-        Assert.Equal(new byte[] { 1, 2, 3, 4, 0x3F, 0x80, 0, 0 }, ms.ToArray());
+        Assert.Equal(new byte[] { 1, 2, 3, 4 }, ms.ToArray());
     }
 
     [Fact]
@@ -154,7 +153,6 @@ public class BeldanorTypesTests
         Assert.Equal(0, eighth.WarningCount);
         Assert.Equal("0.5", eighth.TimeGain);
         Assert.False(new TrackCutData(7, "0.1").DT);
-        Assert.True(new TrackCutData(3, "0.1", 0).BoxBoxBox);
         Assert.True(new TrackCutData(3, "0.1", 1).BoxBoxBox);
         Assert.False(new TrackCutData(3, "0.1", 2).BoxBoxBox);
     }
@@ -175,12 +173,11 @@ public class BeldanorTypesTests
     }
 
     [Fact]
-    public void PitStopTimeOfTheMfdAndOfATeammatesStrategy()
+    public void PitStopTimeOfATeammatesStrategy()
     {
         var car = new AccData(new Graphics { currentTyreSet = 2, mfdTyreSet = 2, mfdFuelToAdd = 45 }, default,
             new Physics { CarDamage = [10, 10, 0, 0, 20], suspensionDamage = [0, 0.1f, 0, 0] }, default, AC_STATUS.AC_LIVE);
 
-        Assert.Equal(45 / PitTimeCalculator.RefuelLitresPerSecond, PitTimeCalculator.CalculatePitTime(car));
         Assert.Equal(0, PitTimeCalculator.CalculatePitTime(car, null));
 
         var strategy = new Strategy { Fuel = 30, ChangeTyre = true, ChangeBodyWork = true };

@@ -3,7 +3,7 @@ using BELDANOR.Core.Types.Net;
 namespace BELDANOR.Core.Helpers;
 
 /// <summary>
-/// Geometry on the ground plane (X and Z; Y is the height, or whatever a caller keeps in it)
+/// Geometry on the ground plane (X and Z; Y is the height)
 /// </summary>
 public static class BeldaNorMath
 {

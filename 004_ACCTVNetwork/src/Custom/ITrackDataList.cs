@@ -2,6 +2,5 @@ namespace ACCTV.Network.Custom
 {
     public interface ITrackDataList
     {
-        IReadOnlyList<TrackData> Tracks { get; }
     }
 }

@@ -2,7 +2,4 @@ namespace ACCTV.Interfaces.Broadcasting;
 
 public interface IBroadcastingPageViewModel
 {
-    string Caption { get; }
-    bool IsSelected { get; set; }
-    bool IsVisible { get; set; }
 }

@@ -7,12 +7,8 @@ public interface IStint
 {
     delegate void StintFinishedEventHandler();
 
-    event StintFinishedEventHandler? StintFinished;
-
     DateTime Start { get; }
-    int StartLap { get; }
     DateTime? Stop { get; set; }
     int StopLap { get; set; }
-    TimeSpan? Duration { get; }
     void PitExit(DateTime? exitTime, int exitLap);
 }

@@ -1,5 +1,3 @@
-using ACCTV.Network;
-
 namespace ACCTV.Interfaces.Custom.LFM;
 
 /// <summary>
@@ -7,9 +5,4 @@ namespace ACCTV.Interfaces.Custom.LFM;
 /// </summary>
 public interface IDriver
 {
-    string Nationality { get; set; }
-    Nationality AccNationality { get; }
-    string Team { get; set; }
-    int Rating { get; set; }
-    string SafetyRating { get; set; }
 }
