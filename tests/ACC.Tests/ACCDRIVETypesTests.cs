@@ -1,6 +1,8 @@
 using ACC_DRIVE.Types.Converter;
 using ACC_DRIVE.Types.Endpoints;
+using ACC_DRIVE.Types.LiveTiming;
 using ACC_DRIVE.Types.Responses;
+using System.Text.Json;
 using Xunit;
 
 namespace ACC.Tests;
@@ -25,5 +27,13 @@ public class ACCDRIVETypesTests
         Assert.Equal(TimeSpan.FromMilliseconds(31200), lap.Sector2Span);
         Assert.Equal(TimeSpan.FromMilliseconds(32156), lap.Sector3Span);
         Assert.Equal("Jane", new SharedLapResponse("Jane", 1, 1, 1, 1).ShortName);
+    }
+
+    [Fact]
+    public void LiveTimingCoordinatesKeepTheCarsPosition()
+    {
+        var position = JsonSerializer.Deserialize<Coordinates>("{\"CarIndex\":3,\"X\":0.25,\"Y\":-0.5}");
+
+        Assert.Equal(((ushort)3, 0.25f, -0.5f), (position.CarIndex, position.X, position.Y));
     }
 }

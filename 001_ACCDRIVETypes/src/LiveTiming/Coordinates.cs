@@ -5,6 +5,6 @@ namespace ACC_DRIVE.Types.LiveTiming;
 public readonly struct Coordinates : ICarIndex
 {
     public ushort CarIndex { get; init; }
-    public float X { get; }
-    public float Y { get; }
+    public float X { get; init; }
+    public float Y { get; init; }
 }
