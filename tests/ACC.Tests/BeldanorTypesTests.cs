@@ -186,4 +186,12 @@ public class BeldanorTypesTests
         Assert.Equal(120 / PitTimeCalculator.RefuelLitresPerSecond + 0.1f * PitTimeCalculator.SuspensionRepairSecondsPerDamage,
             PitTimeCalculator.CalculatePitTime(car, new Strategy { Fuel = 120, ChangeSuspension = true }), 3);
     }
+
+    [Fact]
+    public void DelayWaitsUntilItsTargetAndStartsAgain()
+    {
+        var delay = new BELDANOR.Helpers.Delay(3);
+
+        Assert.Equal([true, true, false, true, true, false], Enumerable.Range(0, 6).Select(_ => delay.Wait()));
+    }
 }

@@ -144,6 +144,19 @@ public class HudServicesTests
         updates.Clear();
         Eventually.True(() => updates.Count > 5, "updates in the pit lane");
         Assert.All(updates, u => Assert.Equal(Flags.None, u.Flag));
+
+        // a slow car just past the line, 23 m ahead of the focused car just before it
+        rig.Broadcast.Publish(new RealtimeCarUpdate { CarIndex = 1, CarLocation = CarLocation.Track, SplinePosition = 0.998f, Kph = 250 });
+        rig.Broadcast.Publish(new RealtimeCarUpdate { CarIndex = 2, CarLocation = CarLocation.Track, SplinePosition = 0.002f, Kph = 10, Position = 3 });
+        Eventually.True(() => updates.Any(u => u.Flag == Flags.Yellow), "a yellow flag across the line");
+        Assert.Equal(0.004f * 5793, Assert.Single(updates.First(u => u.Flag == Flags.Yellow).Cars).Distance, 1);
+
+        // once disposed, the service no longer follows the game going off
+        flags.Dispose();
+        var offRead = false;
+        rig.AccService.AccData60Hz += data => offRead |= data.GameStatus == AC_STATUS.AC_OFF;
+        rig.Write(LivePhysics, LiveGraphics(At(0, 0, 0), At(2, 0, 30)) with { Status = AC_STATUS.AC_OFF });
+        Eventually.True(() => offRead, "the game off");
     }
 
     [Fact]
@@ -202,7 +215,7 @@ public class HudServicesTests
         Assert.Equal(1, updates.Count(u => u.EnablePitLimiter));
 
         // standing in the box with the engine off: fuel and a tyre change, side by side
-        rig.Write(LivePhysics with { SpeedKmh = 0.1f, isEngineRunning = 0, PacketId = 300 }, race with { isInPitLane = 1, carCoordinates = [At(1, 11, 0)] });
+        rig.Write(LivePhysics with { SpeedKmh = 0, isEngineRunning = 0, PacketId = 300 }, race with { isInPitLane = 1, carCoordinates = [At(1, 11, 0)] });
         Eventually.True(() => updates.Any(u => u.PitCountDown > TimeSpan.Zero), "the pit countdown");
         Assert.InRange(updates.First(u => u.PitCountDown > TimeSpan.Zero).PitCountDown.TotalSeconds, 29, PitTimeCalculator.TyreChangeSeconds);
         Assert.Equal(60f, updates.Last().MaxSpeed);

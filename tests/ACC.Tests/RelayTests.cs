@@ -71,6 +71,15 @@ public sealed class RelayTests : IDisposable
         var lonely = new Client();
         lonely.Net.Connect("127.0.0.1", freePort, "Jane", Password);
         Assert.Equal((ConnectionState.Error, "Unable to connect!"), (lonely.States.Last().State, lonely.States.Last().Message));
+
+        // a server that hangs up before its reply
+        listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var dropped = new Client();
+        dropped.Net.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, "Jane", Password);
+        listener.AcceptTcpClient().Dispose();
+        Eventually.True(() => dropped.Has(ConnectionState.Disconnected), "the lost connection");
+        listener.Stop();
     }
 
     [Fact]
@@ -251,6 +260,9 @@ public sealed class RelayTests : IDisposable
         File.AppendAllText(log, "Server>[RACE LOGGING] >> Cut time +0.234 penalty added (2/3)\n");
         Eventually.True(() => cuts.Count == 3, "the logged track cut");
         Assert.Equal((1, "0.234"), (cuts.Last().WarningCount, cuts.Last().TimeGain));
+        File.AppendAllText(log, "Server>[RACE LOGGING] >> Cut time -0.150 penalty added (1/3)\n");
+        Eventually.True(() => cuts.Count == 4, "the logged time given back");
+        Assert.Equal((2, "-0.15"), (cuts.Last().WarningCount, cuts.Last().TimeGain));
 
         File.AppendAllText(log, "Server>CameraOnBoard>CameraBase>KunosLogWarning>TRACK LIMITS! Car 7 T:52 LIMIT WARNINGS: 3/3 PENALTIES:   1\n");
         Eventually.True(() => !boxThisLap.IsEmpty, "box this lap");

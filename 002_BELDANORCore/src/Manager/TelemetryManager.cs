@@ -46,7 +46,7 @@ namespace BELDANOR.Core.Manager
             catch (Exception)
             {
                 
-                return new Telemetry();
+                return new Telemetry { IsPhysicsDefault = true };
             }
         }
         
@@ -94,7 +94,7 @@ namespace BELDANOR.Core.Manager
             catch (Exception)
             {
                 
-                return new Telemetry();
+                return new Telemetry { IsPhysicsDefault = true };
             }
         }
     }

@@ -24,6 +24,7 @@ public sealed class BroadcastSessionService : IDisposable
 
     private SessionPhase _phase = SessionPhase.NONE;
     private readonly BroadcastApiService _broadcast;
+    private readonly AssettoCorsaSharedMemory.AssettoCorsa _acc;
     private RaceSessionType _raceType = RaceSessionType.DEFAULT;
 
 
@@ -32,6 +33,7 @@ public sealed class BroadcastSessionService : IDisposable
         AssettoCorsaSharedMemory.AssettoCorsa acc)
     {
         _broadcast = broadcast;
+        _acc = acc;
 
         _broadcast.OnRealTimeUpdate += Broadcast_OnRealTimeUpdate;
         _broadcast.OnRealTimeUpdate += Broadcast_OnSessionTypeChanged;
@@ -88,5 +90,8 @@ public sealed class BroadcastSessionService : IDisposable
     {
         RemoveHandler.RemoveHandlers(ref SessionPhaseChanged);
         RemoveHandler.RemoveHandlers(ref RaceTypeChanged);
+        _broadcast.OnRealTimeUpdate -= Broadcast_OnRealTimeUpdate;
+        _broadcast.OnRealTimeUpdate -= Broadcast_OnSessionTypeChanged;
+        _acc.GameOff -= Acc_GameOffOn;
     }
 }

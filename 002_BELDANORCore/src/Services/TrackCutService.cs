@@ -20,6 +20,8 @@ public class TrackCutService : IDisposable
 	private bool disposed = false;
 	private byte SMwarning = 0;
 	private readonly IKunosLogService kunosLogService;
+	private readonly AccDataSourceService accDataSourceService;
+	private readonly InGameService inGameService;
 	// needed for race log (not shared memory)
 	private int previousWarningCount = 0;
 
@@ -54,6 +56,8 @@ public class TrackCutService : IDisposable
 	public TrackCutService(AccDataSourceService accDataSourceService, InGameService inGameService, IKunosLogService kunosLogService)
 	{
 		this.kunosLogService = kunosLogService;
+		this.accDataSourceService = accDataSourceService;
+		this.inGameService = inGameService;
 		accDataSourceService.TelemetryAccData += OnTelemetryAccData;
 
 		var pattern = new Dictionary<KunosLogType, string>()
@@ -101,7 +105,7 @@ public class TrackCutService : IDisposable
 
 	private TrackCutData? EventTrigger(KunosLogMatch? a)
 	{
-		float delta = Convert.ToSingle(a?.Match?.Groups[2].Value, new CultureInfo("en-US"));
+		float delta = Convert.ToSingle(a?.Match?.Groups[1].Value + a?.Match?.Groups[2].Value, new CultureInfo("en-US"));
 
 		int carFollows = 3 - Convert.ToInt32(a?.Match?.Groups[3].Value);
 		string fromStart = "from";
@@ -151,6 +155,8 @@ public class TrackCutService : IDisposable
 			if (disposing)
 			{
 				kunosLogService.Match -= OnKunosLogMessage;
+				accDataSourceService.TelemetryAccData -= OnTelemetryAccData;
+				inGameService.NotInGame -= OnNotInGame;
 			}
 
 			disposed = true;

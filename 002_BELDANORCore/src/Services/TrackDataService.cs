@@ -21,10 +21,12 @@ public sealed class TrackDataService : IDisposable
 	private readonly Timer checkTick;
 
 	private readonly BroadcastApiService broadcastApiService;
+	private readonly AccDataSourceService accDataService;
 
 	public TrackDataService(AccDataSourceService accDataService, BroadcastApiService broadcastApiService)
 	{
 		this.broadcastApiService = broadcastApiService;
+		this.accDataService = accDataService;
 		this.broadcastApiService.OnTrackData += OnTrackData;
 		accDataService.TelemetryAccData += Telemetry_AccData;
 		checkTick = new Timer(CheckTimerCallback, null, TimeSpan.FromSeconds(12), TimeSpan.FromSeconds(2));
@@ -96,5 +98,8 @@ public sealed class TrackDataService : IDisposable
 	public void Dispose()
 	{
 		RemoveHandler.RemoveHandlers(ref NewTrackData);
+		broadcastApiService.OnTrackData -= OnTrackData;
+		accDataService.TelemetryAccData -= Telemetry_AccData;
+		checkTick.Dispose();
 	}
 }

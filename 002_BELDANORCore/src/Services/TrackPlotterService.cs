@@ -60,7 +60,8 @@ public class TrackPlotterService : UpdateService
 
 			int playerIndex = accData.Graphics.carIDs.ToList().IndexOf(accData.Graphics.playerCarID);
 
-			currentVec3Points.Add(new NetVec3(accData.Graphics.carCoordinates[playerIndex]));
+			if (playerIndex != -1)
+				currentVec3Points.Add(new NetVec3(accData.Graphics.carCoordinates[playerIndex]));
 		}
 
 		if (currentState != isPlotting)

@@ -45,7 +45,7 @@ namespace BELDANOR.Core.Services
 
         private void OnUpdateTimer(object state)
         {
-            ulong updateId = _updateCounter++;
+            ulong updateId = Interlocked.Increment(ref _updateCounter) - 1;
             if (!UpdateLock.WaitOne(UpdateInterval * 20))
             {
                 return;
@@ -141,7 +141,14 @@ namespace BELDANOR.Core.Services
                 }
 
                 TurnOff();
-                UpdateTimer.Dispose();
+                // the callbacks already queued end before the lock goes
+                using (var callbacksDone = new ManualResetEvent(false))
+                {
+                    if (UpdateTimer.Dispose(callbacksDone))
+                    {
+                        callbacksDone.WaitOne();
+                    }
+                }
                 UpdateLock.Dispose();
             }
 

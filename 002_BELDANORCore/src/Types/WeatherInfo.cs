@@ -28,7 +28,7 @@ public readonly struct WeatherInfo : IEquatable<WeatherInfo>
         WeatherCondition = weatherCondition;
         Type = DetermineDurationType(durationMinutes);
         if (Type is WeatherCountDownType.Immediate) return;
-        Log.Information("Duration is {Short} minutes, which corresponds to {WeatherCountDownType} ({DayTime})-({EndTime})", durationMinutes, dayTime, endTime);
+        Log.Information("Duration is {Short} minutes, which corresponds to {WeatherCountDownType} ({DayTime})-({EndTime})", durationMinutes, Type, dayTime, endTime);
 
     }
 

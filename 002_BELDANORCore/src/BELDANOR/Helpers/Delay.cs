@@ -17,9 +17,9 @@ namespace BELDANOR.Helpers
         // method returns true as long as counter is less than target.
         public bool Wait()
         {
-            if (ticks == 0)
+            if (ticks >= target)
             {
-                Reset(target);
+                Reset();
             }
             ticks++;
             return ticks < target;

@@ -244,7 +244,9 @@ namespace BELDANOR.Core.Services.Hud
             }
 
             var position = (trackPosition.PositionSign * trackPosition.Distance )/ (trackPosition.DistanceR + trackPosition.DistanceL);
-            var dist = (car.SplinePosition - this.focusedCarUpdate.SplinePosition) * TrackInformation.GetTrackInfo(this.staticInfo.Track).Length;
+            // the shorter way round the lap, across the start/finish line too
+            var splineDistance = car.SplinePosition - this.focusedCarUpdate.SplinePosition;
+            var dist = (splineDistance - MathF.Round(splineDistance)) * TrackInformation.GetTrackInfo(this.staticInfo.Track).Length;
             var orientation = -BeldaNorMath.RadianToDegree(trackPosition.OrientationRad - car.Yaw);
 
             return new FlaggedCar
@@ -313,9 +315,10 @@ namespace BELDANOR.Core.Services.Hud
                 return;
             }
 
-            if (lastSessionTimeLeft < graphics.sessionTimeLeft ||
+            if (lastSessionTimeLeft > graphics.sessionTimeLeft ||
                 lastSessionTimeLeft == graphics.sessionTimeLeft)
             {
+                lastSessionTimeLeft = graphics.sessionTimeLeft;
                 return;
             }
 
@@ -399,6 +402,8 @@ namespace BELDANOR.Core.Services.Hud
             {
                 this.broadcastApiService.OnRealTimeUpdate -= this.AnalyzeStandings;
                 this.broadcastApiService.OnRealtimeCarUpdate -= this.OnRealtimeCarUpdate;
+                this.broadcastApiService.OnCarEntryUpdate -= this.OnCarEntryUpdate;
+                this.acc.AccData60Hz -= this.OnAccUpdate;
 
                 if (this.serviceRunning)
                 {
@@ -406,7 +411,14 @@ namespace BELDANOR.Core.Services.Hud
                     this.autoResetEvent.WaitOne();
                 }
 
-                this.eventHandlerTimer.Dispose();
+                // the callbacks already queued end before the event goes
+                using (var callbacksDone = new ManualResetEvent(false))
+                {
+                    if (this.eventHandlerTimer.Dispose(callbacksDone))
+                    {
+                        callbacksDone.WaitOne();
+                    }
+                }
                 this.autoResetEvent.Dispose();
                 _trackLogger.Dispose();
             }

@@ -173,7 +173,7 @@ namespace BELDANOR.Core.Services.Hud
                 _calculatePitting = true;
             }
 
-            if (_calculatePitting && (currentKph > 60 || currentKph == 0.0f))
+            if (_calculatePitting && currentKph > 60)
             {
 				Log.Information("Reset Timer");
                 _calculatePitting = false;
@@ -239,11 +239,11 @@ namespace BELDANOR.Core.Services.Hud
             TrackInfo trackInfo = TrackInformation.GetTrackInfo(trackName.ToLower());
             if (trackInfo == default(TrackInfo))
             {
-                Log.Error("Track {} not found", trackName.ToLower());
+                Log.Error("Track {Track} not found", trackName.ToLower());
             }
             int num = (int)trackInfo.PitLanePosition;
             _boxHeading = ((_accData?.Graphics.session == AC_SESSION_TYPE.AC_RACE) ? boxYaw : BeldaNorMath.ClampToPi(boxYaw + (float)num * 45f * MathF.PI / 180f));
-            Log.Information("boxPosition: {} and boxHeading {}", _boxPosition, _boxHeading);
+            Log.Information("boxPosition: {BoxPosition} and boxHeading {BoxHeading}", _boxPosition, _boxHeading);
         }
 
         private bool EnablePitLimiter(AccData accData)

@@ -204,6 +204,11 @@ public class RadarService : UpdateService
         if (isDisposing)
         {
             _accService.AccData60Hz -= OnAccData;
+            _broadcastApiService.OnRealtimeCarUpdate -= OnRealtimeCarUpdate;
+            _broadcastApiService.OnRealTimeUpdate -= OnRealtimeUpdateReceived;
+            _broadcastApiService.OnCarEntryUpdate -= OnCarLeaderBoards;
+            _broadcastApiService.OnDisconnected -= OnDisconnected;
+            _cleanupTimer.Dispose();
         }
         _disposed = true;
         base.Dispose(isDisposing);

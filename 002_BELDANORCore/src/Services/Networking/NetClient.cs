@@ -84,6 +84,7 @@ namespace BELDANOR.Core.Services.Networking
         private readonly ChannelUdp _chUdp;
         private readonly System.Timers.Timer _udpHeartbeat;
         private bool _isConnected;
+        private bool _isConnecting;
 
         /// <summary>
         /// Holds information about the connection.
@@ -160,10 +161,11 @@ namespace BELDANOR.Core.Services.Networking
 
         private void ClearConnectionState()
         {
-            if (!_isConnected)
+            if (!_isConnected && !_isConnecting)
                 return;
 
             _isConnected = false;
+            _isConnecting = false;
             OnConnectionStateChanged(ConnectionState.Disconnected);
         }
 
@@ -243,9 +245,10 @@ namespace BELDANOR.Core.Services.Networking
 
             var state = response.Succes ? ConnectionState.Connected : ConnectionState.Disconnected;
 
+            _isConnecting = false;
+            _isConnected = response.Succes;
             OnConnectionStateChanged(state, response.Message);
 
-            _isConnected = response.Succes;
             _userID = response.UserID;
             if (!_isConnected)
                 return;
@@ -279,6 +282,7 @@ namespace BELDANOR.Core.Services.Networking
             if (_chTcp.Connect(_connectionInfo.Address, _connectionInfo.Port))
             {
                 Log.Information("Connect to {Address}:{Port}", _connectionInfo.Address, _connectionInfo.Port);
+                _isConnecting = true;
                 SendMessage(new ConnectionRequest(_connectionInfo.Username, _connectionInfo.Password));
                 _chTcp.Receive();
             }

@@ -58,7 +58,7 @@ public readonly record struct BodyWorkDamage
 
     public float GetTotalDmg()
     {
-        return (Front + Rear + Right + Left) / 2;
+        return Front + Rear + Right + Left;
     }
 
     public float[] ToArray()
