@@ -28,11 +28,13 @@ var averages = new Dictionary<float, List<int>> { [0f] = [], [0.25f] = [], [0.5f
 var start = DateTime.Now;
 var updates = new (double Seconds, float Spline, int Kph)[] { (0, 0.90f, 220), (1, 0.97f, 230), (2, 0.03f, 210), (3, 0.10f, 190), (4, 0.11f, 15), (5.5, 0.11f, 5) };
 var lastSpline = 0.88f;
+var minisector = float.NaN;
+List<int> minisectorKph = [];
 var gameLaps = 7;
 foreach (var (seconds, spline, kph) in updates)
 {
     var now = start.AddSeconds(seconds);
-    flagModule.CalculateFlags(CarLocation.Track, true, averages, float.NaN, [], spline, kph, 3, true, now, ref flags);
+    flagModule.CalculateFlags(CarLocation.Track, true, averages, ref minisector, ref minisectorKph, spline, kph, 3, true, now, ref flags);
     positions.CalculatePosition(true, RaceSessionType.RACE, false, false, lastSpline, spline, kph, false, gameLaps, gameLaps, CarLocation.Track, false, false, 4);
     if (spline < lastSpline)
         gameLaps++;

@@ -61,7 +61,7 @@ public class AcctvHomeTests
     public void SettingsCreatedUpgradedSavedAndReadBack()
     {
         using var home = new TempHome();
-        var directory = Path.Combine(home.Path, "settings");
+        var directory = Path.Combine(home.Path, "settings", "acctv");
         var settings = new Settings<AppSettings>(directory, "app.json");
         Assert.True(settings.Created);
         Assert.True(Directory.Exists(directory));
@@ -73,11 +73,15 @@ public class AcctvHomeTests
         settings.Upgrade(old);
         Assert.Equal(7, settings.Default.Volume);
         settings.Save();
-        Eventually.True(() => File.ReadAllText($"{directory}\\app.json").Contains("\"Volume\": 7"), "the saved settings");
+        Assert.Contains("\"Volume\": 7", File.ReadAllText($"{directory}\\app.json"));
 
         var again = new Settings<AppSettings>(directory, "app.json");
         Assert.False(again.Created);
         Assert.Equal(("dark", 7), (again.Default.Theme, again.Default.Volume));
+
+        // a write that fails reaches the caller
+        Directory.Delete(Path.Combine(home.Path, "settings"), true);
+        Assert.Throws<DirectoryNotFoundException>(settings.Save);
     }
 
     [Fact]

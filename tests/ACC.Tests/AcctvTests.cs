@@ -68,6 +68,7 @@ public class AcctvTests
 
         driver.Nationality = "xx";
         Assert.Equal((Nationality)(-1), driver.AccNationality);
+        Assert.Equal((Nationality)(-1), JsonSerializer.Deserialize<Driver>("""{ "team": "Red Falcons" }""")!.AccNationality);
     }
 
     [Fact]
@@ -81,11 +82,11 @@ public class AcctvTests
         Assert.Equal((3, 800, 600), (monza.TrackId, monza.Width, monza.Height));
         Assert.True(monza.PitlaneTime > 0 && monza.AverageLaptime > 0);
         Assert.Equal(0.15244846f, tracks.Single(t => t.TrackId == 9).Turns["SF/1"]);
-        Assert.All(tracks.Where(t => t.Turns.Count > 0), t => Assert.InRange(t.Turns.Values.Max(), 0.5f, 1f));
+        Assert.All(tracks.Where(t => t.Turns.Count > 0), t => Assert.Equal(1f, t.Turns.Values.Max()));
     }
 
-    private delegate void CalculateFlags(CarLocation location, bool racing, Dictionary<float, List<int>> avgSplineKph, float avgSpline,
-        List<int> currentMiniKph, float splinePosition, int kph, int gear, bool noRecentPitstop, DateTime now, ref Flags flags);
+    private delegate void CalculateFlags(CarLocation location, bool racing, Dictionary<float, List<int>> avgSplineKph, ref float avgSpline,
+        ref List<int> currentMiniKph, float splinePosition, int kph, int gear, bool noRecentPitstop, DateTime now, ref Flags flags);
 
     [Fact]
     public void YellowAndWhiteFlagsAfterASecondBelowTheThresholds()
@@ -96,8 +97,10 @@ public class AcctvTests
             var flags = new Flags();
             var averages = new Dictionary<float, List<int>> { [0f] = [], [0.5f] = [] };
             var start = new DateTime(2026, 6, 1, 14, 0, 0);
-            void At(double seconds, int kph, CarLocation location = CarLocation.Track) =>
-                calculate(location, true, averages, float.NaN, [], 0.5f, kph, 3, true, start.AddSeconds(seconds), ref flags);
+            var minisector = float.NaN;
+            List<int> minisectorKph = [];
+            void At(double seconds, int kph, CarLocation location = CarLocation.Track, float spline = 0.5f) =>
+                calculate(location, true, averages, ref minisector, ref minisectorKph, spline, kph, 3, true, start.AddSeconds(seconds), ref flags);
 
             At(0, 150);
             At(0.5, 10);
@@ -110,6 +113,16 @@ public class AcctvTests
             At(3.6, 35);
             Assert.False(flags.YellowFlag);
             Assert.True(flags.WhiteFlag);
+
+            // once a lap at 200 km/h has set the minisectors' average speed, 50 km/h is too slow
+            flags = new Flags();
+            minisector = float.NaN;
+            At(10, 200, spline: 0f);
+            At(11, 200, spline: 0.5f);
+            At(12, 200, spline: 0f);
+            At(12.5, 50, spline: 0f);
+            At(13.6, 50, spline: 0f);
+            Assert.True(flags.YellowFlag && flags.WhiteFlag);
         }
     }
 

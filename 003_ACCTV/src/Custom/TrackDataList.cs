@@ -354,7 +354,7 @@ namespace ACCTV.Custom
             trackData.Turns.Add("T13", 0.900056360f);
             trackData.Turns.Add("T14", 0.937578000f);
             trackData.Turns.Add("T15", 0.954967860f);
-            trackData.Turns.Add("S15/F", 0.954967860f);
+            trackData.Turns.Add("S15/F", 1f);
 
             return trackData;
         }

@@ -44,11 +44,11 @@ namespace ACCTV.Library
                 Default[propertyValue.Name] = propertyValue.PropertyValue;
         }
 
-        public async void Save()
+        public void Save()
         {
             var fullPath = $"{SettingsDirectory}\\{FileName}";
             var jsonString = JsonSerializer.Serialize(Default, new JsonSerializerOptions() { WriteIndented = true });
-            await File.WriteAllTextAsync(fullPath, jsonString);
+            File.WriteAllText(fullPath, jsonString);
         }
     }
 }

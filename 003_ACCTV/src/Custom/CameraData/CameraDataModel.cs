@@ -161,17 +161,17 @@ public class CameraDataViewModel : KSObservableObject
 
         foreach (var (carId, car) in DeployedCameraDev.MapCarCameraData)
         {
-            for (int i = 4; i < car.Positions.Count; i++)
+            for (int i = car.Positions.Count - 1; i >= 4; i--)
             {
                 car.Positions.RemoveAt(i);
             }
 
-            for (int i = 4; i < car.Rotations.Count; i++)
+            for (int i = car.Rotations.Count - 1; i >= 4; i--)
             {
                 car.Rotations.RemoveAt(i);
             }
 
-            for (int i = 4; i < car.FOVs.Count; i++)
+            for (int i = car.FOVs.Count - 1; i >= 4; i--)
             {
                 car.FOVs.RemoveAt(i);
             }

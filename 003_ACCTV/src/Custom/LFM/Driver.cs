@@ -8,7 +8,7 @@ public class Driver : KSObservableObject, IDriver
 {
     [JsonPropertyName("origin")]
     public string Nationality { get => Get<string>(); set { NotifyUpdate(nameof(AccNationality)); Set(value); } }
-    public Nationality AccNationality { get => Parse(Nationality.ToLower()); }
+    public Nationality AccNationality { get => Parse(Nationality?.ToLower()); }
 
     [JsonPropertyName("team")]
     public string Team { get => Get<string>(); set => Set(value); }

@@ -24,7 +24,7 @@ public class FlagCalculation
     }
 
     public static void CalculateFlags(CarLocation CarLocation, bool Racing, Dictionary<float, List<int>> AvgSplineKph,
-        float AvgSpline, List<int> CurrentMiniKph, float SplinePosition, int Kph, int Gear, bool NoRecentPitstop,
+        ref float AvgSpline, ref List<int> CurrentMiniKph, float SplinePosition, int Kph, int Gear, bool NoRecentPitstop,
         DateTime Now, ref Flags Flags)
     {
         float spline = float.NaN;

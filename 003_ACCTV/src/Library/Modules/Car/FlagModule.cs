@@ -27,7 +27,7 @@ namespace ACCTV.Library.Modules.Car
             return (function ? Math.Pow(avgKmap, 2) : Math.Sqrt(avgKmap)) * CalcD + param;
         }
 
-        public void CalculateFlags(CarLocation CarLocation, bool Racing, Dictionary<float, List<int>> AvgSplineKph, float AvgSpline, List<int> CurrentMiniKph, float SplinePosition, int Kph, int Gear, bool NoRecentPitstop, DateTime Now, ref Flags Flags)
+        public void CalculateFlags(CarLocation CarLocation, bool Racing, Dictionary<float, List<int>> AvgSplineKph, ref float AvgSpline, ref List<int> CurrentMiniKph, float SplinePosition, int Kph, int Gear, bool NoRecentPitstop, DateTime Now, ref Flags Flags)
         {
             float nextSpline = float.NaN;
             double yellowFlagThreshold = double.NaN;
