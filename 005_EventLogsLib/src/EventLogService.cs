@@ -53,7 +53,7 @@ public class EventLogService
             String runtimeSource = ".NET Runtime";
             String applicationErrorSource = "Application Error";
             
-            var applicationLogs = new EventLog("Application");
+            using var applicationLogs = new EventLog("Application");
             EventLogEntryCollection logEntries = applicationLogs.Entries;
             int count = logEntries.Count;
 
@@ -92,7 +92,7 @@ public class EventLogService
             if (entriesList.Count == 0) return null;
 
             var lastApplicationEntry = entriesList.LastOrDefault(x => x.Source == applicationErrorSource);
-            var lastRuntimeEntry = entriesList.LastOrDefault(x => x.Source == runtimeSource&& lastApplicationEntry != null&&IsSameDate(x.TimeGenerated,lastApplicationEntry.TimeGenerated));
+            var lastRuntimeEntry = entriesList.LastOrDefault(x => x.Source == runtimeSource&& lastApplicationEntry != null&&IsSameDate(x.TimeGenerated,lastApplicationEntry.TimeGenerated)&&IsSameDate(lastApplicationEntry.TimeGenerated,x.TimeGenerated));
             
             
             //Building Object
