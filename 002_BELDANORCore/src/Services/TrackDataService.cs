@@ -19,6 +19,7 @@ public sealed class TrackDataService : IDisposable
 	private string? lastTrackNameConverted;
 	private string? lastTrackNameSM;
 	private readonly Timer checkTick;
+	private readonly object trackNameLock = new();
 
 	private readonly BroadcastApiService broadcastApiService;
 	private readonly AccDataSourceService accDataService;
@@ -34,18 +35,22 @@ public sealed class TrackDataService : IDisposable
 
 	private void CheckTimerCallback(object? state)
 	{
-		if (string.IsNullOrWhiteSpace(lastTrackNameSM))
+		string? trackNameSM = lastTrackNameSM;
+		if (string.IsNullOrWhiteSpace(trackNameSM))
 		{
 			return;
 		}
-		if (lastTrackNameSM == lastTrackNameConverted)
+		lock (trackNameLock)
 		{
-			return;
+			if (trackNameSM == lastTrackNameConverted)
+			{
+				return;
+			}
+			lastTrackNameConverted = trackNameSM;
 		}
-		lastTrackNameConverted = lastTrackNameSM;
 		Log.Information("lastTrackNameConverted == lastTrackNameSM !!");
 
-		NewTrackDataEvent(lastTrackNameSM);
+		NewTrackDataEvent(trackNameSM);
 	}
 
 	private void Telemetry_AccData(AccData a)
@@ -61,10 +66,14 @@ public sealed class TrackDataService : IDisposable
 	private void OnTrackData(TrackData obj)
 	{
 		Log.Information("Trackname from source: {NameSource}", obj.TrackName);
-		lastTrackNameBroadcast = obj.TrackName;
-		lastTrackNameConverted = TrackInformation.ConvertBroadcastName(lastTrackNameBroadcast);
+		string trackNameConverted = TrackInformation.ConvertBroadcastName(obj.TrackName);
+		lock (trackNameLock)
+		{
+			lastTrackNameBroadcast = obj.TrackName;
+			lastTrackNameConverted = trackNameConverted;
+		}
 
-		NewTrackDataEvent(lastTrackNameConverted);
+		NewTrackDataEvent(trackNameConverted);
 	}
 
 	public void NewTrackDataEvent(string sharedMemoryTrackName)

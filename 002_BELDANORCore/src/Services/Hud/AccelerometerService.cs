@@ -17,12 +17,11 @@ namespace BELDANOR.Core.Services.Hud
         private readonly List<Single> longitudinalForceHistory;
         private readonly List<Single> lateralForceHistory;
         private AccData accData;
+        private readonly AccService accService;
         public AccelerometerService(AccService accService, Single updateRate = 20.0f) : base((1000 / updateRate), accService)
         {
-            accService.AccData60Hz += (AccData accData) =>
-            {
-                this.accData = accData;
-            };
+            this.accService = accService;
+            accService.AccData60Hz += OnAccData;
             longitudinalForceHistory = new List<float>();
             lateralForceHistory = new List<float>();
         }
@@ -30,6 +29,20 @@ namespace BELDANOR.Core.Services.Hud
         ~AccelerometerService()
         {
             Dispose(false);
+        }
+
+        private void OnAccData(AccData accData)
+        {
+            this.accData = accData;
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing)
+            {
+                accService.AccData60Hz -= OnAccData;
+            }
+            base.Dispose(isDisposing);
         }
         
         protected override void Update(ulong updateId)
