@@ -25,9 +25,11 @@ public class TrackPlotterService : UpdateService
 	private bool isSaving = false;
 	private bool currentState = false;
 	private bool enabled = false;
+	private readonly AccService accService;
 
 	public TrackPlotterService(AccService accService) : base(10, accService)
 	{
+		this.accService = accService;
 		accService.AccData10Hz += OnAccData;
 		currentVec3Points = [];
 	}
@@ -100,5 +102,14 @@ public class TrackPlotterService : UpdateService
 	private void OnAccData(AccData a)
 	{
 		accData = a;
+	}
+
+	protected override void Dispose(bool isDisposing)
+	{
+		if (isDisposing)
+		{
+			accService.AccData10Hz -= OnAccData;
+		}
+		base.Dispose(isDisposing);
 	}
 }

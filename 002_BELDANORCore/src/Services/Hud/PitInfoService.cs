@@ -23,6 +23,10 @@ namespace BELDANOR.Core.Services.Hud
 
         private readonly AccService _accService;
 
+        private readonly AccDataSourceService _accDataSourceService;
+
+        private readonly NetClient _netClient;
+
         private readonly BroadcastApiService _broadcastApiService;
 
         private readonly UtcTimeProvider _timeProvider;
@@ -60,6 +64,8 @@ namespace BELDANOR.Core.Services.Hud
         public PitInfoService(AccDataSourceService accDataSourceService, AccService accService, NetClient netClient, BroadcastApiService broadcastApiService, UtcTimeProvider timeProvider, double ups = 30) : base(1000.0 / ups, accService)
         {
             _accService = accService;
+            _accDataSourceService = accDataSourceService;
+            _netClient = netClient;
             _broadcastApiService = broadcastApiService;
             _timeProvider = timeProvider;
             accDataSourceService.TelemetryAccData += OnAllAccData;
@@ -297,5 +303,16 @@ namespace BELDANOR.Core.Services.Hud
             }
         }
 
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing)
+            {
+                _accDataSourceService.TelemetryAccData -= OnAllAccData;
+                _netClient.StrategyReceived -= OnStrategy;
+                _broadcastApiService.OnRealTimeUpdate -= OnRealTimeUpdateReceived;
+                _broadcastApiService.OnRealtimeCarUpdate -= OnRealtimeCarUpdate;
+            }
+            base.Dispose(isDisposing);
+        }
     }
 }
