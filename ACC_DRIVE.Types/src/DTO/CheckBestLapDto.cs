@@ -4,7 +4,7 @@ namespace ACC_DRIVE.Types.DTO
 {
     public sealed class CheckBestLapDto : ILapDto
     {
-        public CheckBestLapDto(int lapTime, int sector1, int sector2, int sector3, string trackName, string version, string aCCVersion, string carModel, string carClass, string sessionType, string tyreType)
+        public CheckBestLapDto(int lapTime, int sector1, int sector2, int sector3, string trackName, string version, string accVersion, string carModel, string carClass, string sessionType, string tyreType)
         {
             LapTime = lapTime;
             Sector1 = sector1;
@@ -12,7 +12,7 @@ namespace ACC_DRIVE.Types.DTO
             Sector3 = sector3;
             TrackName = trackName;
             Version = version;
-            ACCVersion = aCCVersion;
+            ACCVersion = accVersion;
             CarModel = carModel;
             CarClass = carClass;
             SessionType = sessionType;
