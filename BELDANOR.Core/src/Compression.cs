@@ -138,10 +138,10 @@ namespace BELDANOR.Core
 
         internal static HuffmanNode BuildTree(HuffmanCode[] codes)
         {
-            int num = 0;
+            int leafCount = 0;
             int i;
 
-            Leaf[] array = new Leaf[codes.Length];
+            Leaf[] leaves = new Leaf[codes.Length];
             for (i = 0; i < codes.Length; i++)
             {
                 if (codes[i].Length > 0)
@@ -149,18 +149,18 @@ namespace BELDANOR.Core
                     Leaf node = new Leaf();
                     node.Code = codes[i];
                     node.Symbol = (ushort)i;
-                    array[num++] = node;
+                    leaves[leafCount++] = node;
                 }
             }
-            return BuildNode(array, num, 0, 0);
+            return BuildNode(leaves, leafCount, 0, 0);
         }
 
         private static HuffmanNode BuildNode(Leaf[] leaves, int count, int code, int depth)
         {
             int i;
-            int num = 0, num1 = 0;
-            Leaf[] array0 = new Leaf[count];
-            Leaf[] array1 = new Leaf[count];
+            int zeroCount = 0, oneCount = 0;
+            Leaf[] zeroLeaves = new Leaf[count];
+            Leaf[] oneLeaves = new Leaf[count];
 
             HuffmanNode result = new HuffmanNode();
             result.IsLeaf = false;
@@ -174,17 +174,17 @@ namespace BELDANOR.Core
                     continue;
                 }
                 if (((node.Code.Code >> (node.Code.Length - depth - 1)) & 1) == 0)
-                    array0[num++] = node;
+                    zeroLeaves[zeroCount++] = node;
                 else
-                    array1[num1++] = node;
+                    oneLeaves[oneCount++] = node;
             }
             if (!result.IsLeaf)
             {
-                if (num > 0)
-                    result.Zero = BuildNode(array0, num, code << 1, depth + 1);
+                if (zeroCount > 0)
+                    result.Zero = BuildNode(zeroLeaves, zeroCount, code << 1, depth + 1);
 
-                if (num1 > 0)
-                    result.One = BuildNode(array1, num1, (code << 1) | 1, depth + 1);
+                if (oneCount > 0)
+                    result.One = BuildNode(oneLeaves, oneCount, (code << 1) | 1, depth + 1);
             }
 
             return result;
@@ -310,11 +310,11 @@ namespace BELDANOR.Core
                 }
                 else
                 {
-                    int num2 = lengths[offset + i++];
-                    output.Add(num2);
+                    int length = lengths[offset + i++];
+                    output.Add(length);
 
                     int k = 0;
-                    while (((i + k) < count) && (k < 6) && (lengths[offset + i + k] == num2))
+                    while (((i + k) < count) && (k < 6) && (lengths[offset + i + k] == length))
                         k++;
 
                     if (k >= 3)
@@ -337,74 +337,73 @@ namespace BELDANOR.Core
             internal static int[] CodeLengths(int[] frequencies, int maxBits)
             {
                 int i;
-                int[] array;
+                int[] sortedFrequencies;
                 int j;
 
-                int[] lengths = new int[frequencies.Length];
-                for (i = 0; i < lengths.Length; i++)
-                    lengths[i] = i;
+                int[] symbols = new int[frequencies.Length];
+                for (i = 0; i < symbols.Length; i++)
+                    symbols[i] = i;
 
-                array = new int[frequencies.Length];
-                System.Array.Copy(frequencies, array, frequencies.Length);
-                System.Array.Sort(array, lengths);
+                sortedFrequencies = new int[frequencies.Length];
+                System.Array.Copy(frequencies, sortedFrequencies, frequencies.Length);
+                System.Array.Sort(sortedFrequencies, symbols);
 
-                for (i = 0; i < array.Length; i++)
-                    if (array[i] != 0)
+                for (i = 0; i < sortedFrequencies.Length; i++)
+                    if (sortedFrequencies[i] != 0)
                         break;
 
-                int[] newLengths = new int[array.Length - i];
-                System.Array.Copy(array, i, newLengths, 0, newLengths.Length);
+                int[] nonZeroFrequencies = new int[sortedFrequencies.Length - i];
+                System.Array.Copy(sortedFrequencies, i, nonZeroFrequencies, 0, nonZeroFrequencies.Length);
 
                 int[] codeLengths;
 
-                if (newLengths.Length == 0)
+                if (nonZeroFrequencies.Length == 0)
                     codeLengths = new int[0];
-                else if (newLengths.Length == 1)
+                else if (nonZeroFrequencies.Length == 1)
                     codeLengths = new int[] { 1 };
                 else
-                    codeLengths = LimitedCodeLengths(newLengths, maxBits);
+                    codeLengths = LimitedCodeLengths(nonZeroFrequencies, maxBits);
 
                 int[] final_codeLengths = new int[frequencies.Length];
                 for (j = 0; j < codeLengths.Length; j++)
-                    final_codeLengths[lengths[j + i]] = codeLengths[j];
+                    final_codeLengths[symbols[j + i]] = codeLengths[j];
 
                 return final_codeLengths;
             }
 
             private static int[] LimitedCodeLengths(int[] sortedFrequencies, int maxBits)
             {
-                int[] lengths = sortedFrequencies;
-                int losercount = lengths.Length;
-                int[][] code_lengths = new int[maxBits][];
-                int[] weights = new int[lengths.Length / 2];
+                int losercount = sortedFrequencies.Length;
+                int[][] mergedLevels = new int[maxBits][];
+                int[] weights = new int[sortedFrequencies.Length / 2];
                 int i, j;
 
-                code_lengths[0] = lengths;
+                mergedLevels[0] = sortedFrequencies;
 
                 for (i = 0; i < weights.Length; i++)
-                    weights[i] = lengths[i * 2] + lengths[i * 2 + 1];
+                    weights[i] = sortedFrequencies[i * 2] + sortedFrequencies[i * 2 + 1];
 
                 for (i = 1; i < maxBits; i++)
                 {
-                    int[] combined_weights = Merge(weights, lengths);
-                    code_lengths[i] = combined_weights;
+                    int[] combined_weights = Merge(weights, sortedFrequencies);
+                    mergedLevels[i] = combined_weights;
                     weights = new int[combined_weights.Length / 2];
                     for (j = 0; j < weights.Length; j++)
                         weights[j] = combined_weights[j * 2] + combined_weights[j * 2 + 1];
                 }
 
                 int[] codeLengths = new int[losercount];
-                losercount = lengths.Length - 1;
+                losercount = sortedFrequencies.Length - 1;
 
-                for (i = code_lengths.Length - 1; i >= 0; i--)
+                for (i = mergedLevels.Length - 1; i >= 0; i--)
                 {
-                    int[] curr_codeLengths = code_lengths[i];
+                    int[] level = mergedLevels[i];
                     int losers = 0;
                     int k = 0, h = 0;
 
                     for (; h < losercount * 2; h++)
                     {
-                        if (k < lengths.Length && lengths[k] == curr_codeLengths[h])
+                        if (k < sortedFrequencies.Length && sortedFrequencies[k] == level[h])
                         {
                             codeLengths[k]++;
                             k++;
