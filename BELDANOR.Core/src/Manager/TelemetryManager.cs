@@ -12,8 +12,6 @@ namespace BELDANOR.Core.Manager
             try
             {
                 var isNotValid = e.IsPhysicsDefault;
-                _ = e.IsGraphicsDefault;
-                _ = e.IsStaticInfoDefault;
 
                 var tyreTemp = e.Physics.tyreTemp;
                 var brakeTemp = e.Physics.BrakeTemp;
@@ -23,7 +21,6 @@ namespace BELDANOR.Core.Manager
                 padCompounds[1] = e.Physics.frontBrakeCompound;
                 padCompounds[6] = e.Physics.rearBrakeCompound;
                 padCompounds[7] = e.Physics.rearBrakeCompound;
-                var tyreComposion = padCompounds;
 
                 var padWear = e.Physics.padLife;
                 var pressionIdeal = e.Physics.WheelsPressure;
@@ -40,7 +37,7 @@ namespace BELDANOR.Core.Manager
                 var fuelEstimatedLaps = e.Graphics.fuelEstimatedLaps;
                 var distanceTraveled = e.Graphics.distanceTraveled;
 
-                return new Telemetry(tyreTemp, brakeTemp, pressionIdeal, rainTyres, tyreComposion, padWear, tyreSet, damage, suspensionDamage, isInPitlane, pressionLoss, wheelSlip, position, fuelUsed, fuelInTank, maxFuel, fuelEstimatedLaps, distanceTraveled, isNotValid);
+                return new Telemetry(tyreTemp, brakeTemp, pressionIdeal, rainTyres, padCompounds, padWear, tyreSet, damage, suspensionDamage, isInPitlane, pressionLoss, wheelSlip, position, fuelUsed, fuelInTank, maxFuel, fuelEstimatedLaps, distanceTraveled, isNotValid);
 
             }
             catch (Exception)
@@ -71,7 +68,6 @@ namespace BELDANOR.Core.Manager
                 padCompounds[1] = e.Telemetry.FrontPad;
                 padCompounds[6] = e.Telemetry.RearPad;
                 padCompounds[7] = e.Telemetry.RearPad;
-                var tyreComposion = padCompounds;
 
                 var padWear = e.Telemetry.PadWear.ToArray();
                 var pressionIdeal = e.Telemetry.TyrePressure.ToArray();
@@ -88,7 +84,7 @@ namespace BELDANOR.Core.Manager
                 var fuelEstimatedLaps = e.Telemetry.FuelEstimatedLaps;
                 var distanceTraveled = e.Telemetry.DistanceTraveled;
 
-                return new Telemetry(tyreTempArray, brakeTempArray, pressionIdeal, rainTyres, tyreComposion, padWear, tyreSet, bodyworkDamage, suspensionDamage, isInPitlane, pressionLoss, wheelSlip, position, usedFuel, fuel, maxFuel, fuelEstimatedLaps, distanceTraveled, isNotValid);
+                return new Telemetry(tyreTempArray, brakeTempArray, pressionIdeal, rainTyres, padCompounds, padWear, tyreSet, bodyworkDamage, suspensionDamage, isInPitlane, pressionLoss, wheelSlip, position, usedFuel, fuel, maxFuel, fuelEstimatedLaps, distanceTraveled, isNotValid);
 
             }
             catch (Exception)

@@ -37,7 +37,7 @@ public sealed class BroadcastSessionService : IDisposable
 
         _broadcast.OnRealTimeUpdate += Broadcast_OnRealTimeUpdate;
         _broadcast.OnRealTimeUpdate += Broadcast_OnSessionTypeChanged;
-        acc.GameOff += Acc_GameOffOn;
+        acc.GameOff += Acc_GameOff;
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ public sealed class BroadcastSessionService : IDisposable
         return _raceType;
     }
 
-    private void Acc_GameOffOn(AssettoCorsaSharedMemory.AC_STATUS _)
+    private void Acc_GameOff(AssettoCorsaSharedMemory.AC_STATUS _)
     {
         _phase = SessionPhase.NONE;
         _raceType = RaceSessionType.DEFAULT;
@@ -92,6 +92,6 @@ public sealed class BroadcastSessionService : IDisposable
         RemoveHandler.RemoveHandlers(ref RaceTypeChanged);
         _broadcast.OnRealTimeUpdate -= Broadcast_OnRealTimeUpdate;
         _broadcast.OnRealTimeUpdate -= Broadcast_OnSessionTypeChanged;
-        _acc.GameOff -= Acc_GameOffOn;
+        _acc.GameOff -= Acc_GameOff;
     }
 }

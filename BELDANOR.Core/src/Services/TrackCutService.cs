@@ -103,11 +103,11 @@ public class TrackCutService : IDisposable
 		}
 	}
 
-	private TrackCutData? EventTrigger(KunosLogMatch? a)
+	private TrackCutData? EventTrigger(KunosLogMatch? match)
 	{
-		float delta = Convert.ToSingle(a?.Match?.Groups[1].Value + a?.Match?.Groups[2].Value, new CultureInfo("en-US"));
+		float delta = Convert.ToSingle(match?.Match?.Groups[1].Value + match?.Match?.Groups[2].Value, new CultureInfo("en-US"));
 
-		int carFollows = 3 - Convert.ToInt32(a?.Match?.Groups[3].Value);
+		int carFollows = 3 - Convert.ToInt32(match?.Match?.Groups[3].Value);
 		string fromStart = "from";
 		if (carFollows == 4)
 		{
@@ -120,9 +120,9 @@ public class TrackCutService : IDisposable
 		return new(carFollows, delta, -1);
 	}
 
-	private TrackCutData? EventBoxThisLap(KunosLogMatch? a)
+	private TrackCutData? EventBoxThisLap(KunosLogMatch? match)
 	{
-		int carBoxesThisLap = Convert.ToInt32(a?.Match?.Groups[2].Value);
+		int carBoxesThisLap = Convert.ToInt32(match?.Match?.Groups[2].Value);
 
 		Log.Information($"Car boxing: {carBoxesThisLap}.");
 

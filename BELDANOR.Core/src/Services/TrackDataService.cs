@@ -53,23 +53,23 @@ public sealed class TrackDataService : IDisposable
 		NewTrackDataEvent(trackNameSM);
 	}
 
-	private void Telemetry_AccData(AccData a)
+	private void Telemetry_AccData(AccData accData)
 	{
-		if (a is null)
+		if (accData is null)
 		{
 			return;
 		}
 
-		lastTrackNameSM = a.StaticInfo.Track;
+		lastTrackNameSM = accData.StaticInfo.Track;
 	}
 
-	private void OnTrackData(TrackData obj)
+	private void OnTrackData(TrackData trackData)
 	{
-		Log.Information("Trackname from source: {NameSource}", obj.TrackName);
-		string trackNameConverted = TrackInformation.ConvertBroadcastName(obj.TrackName);
+		Log.Information("Trackname from source: {NameSource}", trackData.TrackName);
+		string trackNameConverted = TrackInformation.ConvertBroadcastName(trackData.TrackName);
 		lock (trackNameLock)
 		{
-			lastTrackNameBroadcast = obj.TrackName;
+			lastTrackNameBroadcast = trackData.TrackName;
 			lastTrackNameConverted = trackNameConverted;
 		}
 

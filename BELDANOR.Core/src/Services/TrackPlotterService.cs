@@ -53,7 +53,7 @@ public class TrackPlotterService : UpdateService
 		if (prevTime > accData?.Graphics.iCurrentTime && !isSaving)
 		{
 			//we have completed a lap
-			OnAccData(accData.StaticInfo.Track);
+			SavePlot(accData.StaticInfo.Track);
 		}
 
 		if (accData?.Physics.SpeedKmh > 10)
@@ -76,7 +76,7 @@ public class TrackPlotterService : UpdateService
 		prevTime = accData?.Graphics.iCurrentTime;
 	}
 
-	private void OnAccData(string trackName)
+	private void SavePlot(string trackName)
 	{
 		isSaving = true;
 		List<NetVec3> bufferList = currentVec3Points;
@@ -99,9 +99,9 @@ public class TrackPlotterService : UpdateService
 		PlottingUpdated?.Invoke(false);
 	}
 
-	private void OnAccData(AccData a)
+	private void OnAccData(AccData accData)
 	{
-		accData = a;
+		this.accData = accData;
 	}
 
 	protected override void Dispose(bool isDisposing)

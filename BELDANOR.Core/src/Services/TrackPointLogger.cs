@@ -148,8 +148,7 @@ public sealed class TrackPointLogger : IDisposable
 	public static float ComputeTrackOrientation(NetVec3 trackPointA, NetVec3 trackPointB)
 	{
 		var tangent = new NetVec3(trackPointA.X - trackPointB.X, 0, trackPointA.Z - trackPointB.Z);
-		var angle = (float)-Math.Atan2(tangent.X, tangent.Z);
-		return angle;
+		return (float)-Math.Atan2(tangent.X, tangent.Z);
 	}
 
 	private void TriggerEvent(int positionSign, float distanceCenter, float distanceLeft, float distanceRight)
@@ -195,10 +194,10 @@ public sealed class TrackPointLogger : IDisposable
 		return null;
 	}
 
-	private void OnAccData(AccData a)
+	private void OnAccData(AccData accData)
 	{
-		accStatic = a.StaticInfo;
-		accGraphics = a.Graphics;
+		accStatic = accData.StaticInfo;
+		accGraphics = accData.Graphics;
 
 		if (accStatic.Track == "" || accStatic.Track == currentTrackName)
 		{

@@ -101,7 +101,7 @@ namespace BELDANOR.Core.Services
             }
 
             IsRunning = false;
-            UpdateTimer.Change(-1, -1);
+            UpdateTimer.Change(Timeout.Infinite, Timeout.Infinite);
             // ReSharper disable once MustUseReturnValue
             UpdateLock.WaitOne();
 

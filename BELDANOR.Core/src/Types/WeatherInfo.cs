@@ -94,7 +94,7 @@ public readonly struct WeatherInfo : IEquatable<WeatherInfo>
         return hashCode;
     }
 
-    public override bool Equals(object? obj) => obj is WeatherInfo && Equals((WeatherInfo)obj);
+    public override bool Equals(object? obj) => obj is WeatherInfo other && Equals(other);
 
     public bool Equals(WeatherInfo other) =>
         DayTime.Equals(other.DayTime)

@@ -70,7 +70,7 @@ namespace BELDANOR.Core.Services.Hud
             this.eventHandlerTimer = new Timer(this.AnalyzeStandings);
             this.acc.AccData60Hz += this.OnAccUpdate;
             this.broadcastApiService.OnRealtimeCarUpdate += this.OnRealtimeCarUpdate;
-            this.broadcastApiService.OnRealTimeUpdate += this.AnalyzeStandings;
+            this.broadcastApiService.OnRealTimeUpdate += this.OnRealTimeUpdate;
             this.broadcastApiService.OnCarEntryUpdate += this.OnCarEntryUpdate;
         }
 
@@ -215,10 +215,10 @@ namespace BELDANOR.Core.Services.Hud
 
         private FlaggedCar GetCarWithTrackPosition(RealtimeCarUpdate car)
         {
-            var playerName = this.staticInfo.Track;
-            if (playerName == null || playerName == "")
+            var trackName = this.staticInfo.Track;
+            if (trackName == null || trackName == "")
             {
-                Log.Information("Empty playerName in AccShareMemory");
+                Log.Information("Empty trackName in AccShareMemory");
                 return null;
             }
 
@@ -258,7 +258,7 @@ namespace BELDANOR.Core.Services.Hud
                 DistanceL = (float)(TrackPointLogger.Multiplier * trackPosition.DistanceL),
                 DistanceR = (float)(TrackPointLogger.Multiplier * trackPosition.DistanceR),
                 LastUpdate = timeProvider.GetUtcNow(),
-                CarNumber = this.carInfos[(int)car.CarIndex].RaceNumber,
+                CarNumber = this.carInfos[car.CarIndex].RaceNumber,
                 RacePosition = car.Position,
             };
         }
@@ -391,16 +391,16 @@ namespace BELDANOR.Core.Services.Hud
             GC.SuppressFinalize(this);
         }
 
-        private void Dispose(bool b)
+        private void Dispose(bool disposing)
         {
             if (this.disposed)
             {
                 return;
             }
 
-            if (b)
+            if (disposing)
             {
-                this.broadcastApiService.OnRealTimeUpdate -= this.AnalyzeStandings;
+                this.broadcastApiService.OnRealTimeUpdate -= this.OnRealTimeUpdate;
                 this.broadcastApiService.OnRealtimeCarUpdate -= this.OnRealtimeCarUpdate;
                 this.broadcastApiService.OnCarEntryUpdate -= this.OnCarEntryUpdate;
                 this.acc.AccData60Hz -= this.OnAccUpdate;
@@ -454,7 +454,7 @@ namespace BELDANOR.Core.Services.Hud
             }
         }
 
-        private void AnalyzeStandings(RealtimeUpdate realTimeUpdate)
+        private void OnRealTimeUpdate(RealtimeUpdate realTimeUpdate)
         {
             this.focusedCarIndex = realTimeUpdate.FocusedCarIndex;
             this.sessionPhase = realTimeUpdate.Phase;

@@ -174,8 +174,8 @@ namespace BELDANOR.Core.Services.Hud
 			{
                 Log.Information("Computing Pit Finished");
                 if (_accData == null) return _pitCountDown;
-                float num = _accData.IsRemote ? PitTimeCalculator.CalculatePitTime(_accData, _strategy) : PitTimeCalculator.CalculatePitTime(_accData);
-                _enableTimer = _timeProvider.GetUtcNow() + TimeSpan.FromSeconds(num);
+                float pitTime = _accData.IsRemote ? PitTimeCalculator.CalculatePitTime(_accData, _strategy) : PitTimeCalculator.CalculatePitTime(_accData);
+                _enableTimer = _timeProvider.GetUtcNow() + TimeSpan.FromSeconds(pitTime);
                 _calculatePitting = true;
             }
 
@@ -205,7 +205,7 @@ namespace BELDANOR.Core.Services.Hud
 
         public Key1 FindPitLimiterKey()
         {
-            ACCControls? aCCControls = Json.Load<ACCControls>(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Assetto Corsa Competizione\\Customs\\Controls\\controls.json"));
+            ACCControls? accControls = Json.Load<ACCControls>(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Assetto Corsa Competizione\\Customs\\Controls\\controls.json"));
 
             var noneKey = new Key1
             {
@@ -216,22 +216,22 @@ namespace BELDANOR.Core.Services.Hud
                 bShift = false
             };
 
-            if (aCCControls == null)
+            if (accControls == null)
             {
                 PitLimiterKey?.Invoke(noneKey);
                 return noneKey;
             }
 
-            Racecommandbuttonlist1[] raceCommandButtonList = aCCControls.keyboardSettings.raceCommandButtonList;
-            foreach (Racecommandbuttonlist1 racecommandbuttonlist1 in raceCommandButtonList)
+            Racecommandbuttonlist1[] raceCommandButtonList = accControls.keyboardSettings.raceCommandButtonList;
+            foreach (Racecommandbuttonlist1 raceCommandButton in raceCommandButtonList)
             {
-                if (racecommandbuttonlist1.actionType != "TTCC_PITLIMITER")
+                if (raceCommandButton.actionType != "TTCC_PITLIMITER")
                 {
                     continue;
                 }
-                Log.Information("Key Found!: " + racecommandbuttonlist1.key.key);
-                PitLimiterKey?.Invoke(racecommandbuttonlist1.key);
-                return racecommandbuttonlist1.key;
+                Log.Information("Key Found!: " + raceCommandButton.key.key);
+                PitLimiterKey?.Invoke(raceCommandButton.key);
+                return raceCommandButton.key;
             }
             PitLimiterKey?.Invoke(noneKey);
             Log.Information("Key Not Found!!");
@@ -247,20 +247,20 @@ namespace BELDANOR.Core.Services.Hud
             {
                 Log.Error("Track {Track} not found", trackName.ToLower());
             }
-            int num = (int)trackInfo.PitLanePosition;
-            _boxHeading = ((_accData?.Graphics.session == AC_SESSION_TYPE.AC_RACE) ? boxYaw : BeldaNorMath.ClampToPi(boxYaw + (float)num * 45f * MathF.PI / 180f));
+            int pitLaneSide = (int)trackInfo.PitLanePosition;
+            _boxHeading = ((_accData?.Graphics.session == AC_SESSION_TYPE.AC_RACE) ? boxYaw : BeldaNorMath.ClampToPi(boxYaw + pitLaneSide * 45f * MathF.PI / 180f));
             Log.Information("boxPosition: {BoxPosition} and boxHeading {BoxHeading}", _boxPosition, _boxHeading);
         }
 
         private bool EnablePitLimiter(AccData accData)
         {
             int packetId = accData.Physics.PacketId;
-            int num = (accData.Physics.PitLimiterOn == 0 && accData.Graphics.isInPitLane == 1 && _pitLimiterCount + 55 < packetId) ? 1 : 0;
-            if (num != 0)
+            bool enable = accData.Physics.PitLimiterOn == 0 && accData.Graphics.isInPitLane == 1 && _pitLimiterCount + 55 < packetId;
+            if (enable)
             {
                 _pitLimiterCount = packetId;
             }
-            return num != 0;
+            return enable;
         }
 
         protected override void Update(ulong updateId)

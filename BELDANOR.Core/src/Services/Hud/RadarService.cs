@@ -41,7 +41,7 @@ public class RadarService : UpdateService
 
     private DateTime _lastVisible;
 
-    private bool _playerCaruninPit;
+    private bool _playerCarInPit;
     
     private NetVec3 _playerPosition = default;
     
@@ -65,17 +65,17 @@ public class RadarService : UpdateService
     {
     }
 
-    private void OnCarLeaderBoards(CarInfo connectionUpdate)
+    private void OnCarLeaderBoards(CarInfo carInfo)
     {
-        _radarCars[connectionUpdate.CarIndex] = new RadarCar
+        _radarCars[carInfo.CarIndex] = new RadarCar
         {
-            CarId = connectionUpdate.CarIndex,
-            Class = connectionUpdate.CarClass,
-            RaceNumber = connectionUpdate.RaceNumber,
+            CarId = carInfo.CarIndex,
+            Class = carInfo.CarClass,
+            RaceNumber = carInfo.RaceNumber,
             Position = default(NetVec3),
             RacePosition = 0,
-            Height = connectionUpdate.Length,
-            Width = connectionUpdate.Width,
+            Height = carInfo.Length,
+            Width = carInfo.Width,
             LastUpdate = _timeProvider.GetUtcNow(),
             IsValidLap = true
         };
@@ -113,7 +113,7 @@ public class RadarService : UpdateService
             (int carIndex, RealtimeCarUpdate carUpdate) = realtimeCarUpdate;
             if (carIndex == playerCarID)
             {
-                _playerCaruninPit = carUpdate.CarLocation == CarLocation.PitLane;
+                _playerCarInPit = carUpdate.CarLocation == CarLocation.PitLane;
                 _playerPosition = new NetVec3(carUpdate.WorldPosX, carUpdate.Yaw, carUpdate.WorldPosY);
                 break;
             }
@@ -131,7 +131,7 @@ public class RadarService : UpdateService
                 continue;
             }
             RealtimeCarUpdate carUpdate = _realtimeCarUpdates[carIndex];
-            if (!_playerCaruninPit && carUpdate.CarLocation == CarLocation.PitLane)
+            if (!_playerCarInPit && carUpdate.CarLocation == CarLocation.PitLane)
             {
                 continue;
             }

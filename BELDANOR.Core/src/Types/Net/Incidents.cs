@@ -50,7 +50,7 @@ public readonly struct Incidents : IMessage, IEquatable<Incidents>
 
     public override int GetHashCode() => Count.GetHashCode();
 
-    public override bool Equals(object? obj) => obj is Incidents && Equals((Incidents)obj);
+    public override bool Equals(object? obj) => obj is Incidents other && Equals(other);
 
     public bool Equals(Incidents other) => Count == other.Count;
 }

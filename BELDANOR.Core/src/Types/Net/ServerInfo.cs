@@ -81,7 +81,7 @@ public struct ServerInfo : IMessage, IEquatable<ServerInfo>
         return hashCode;
     }
 
-    public override readonly bool Equals(object? obj) => obj is ServerInfo && Equals((ServerInfo)obj);
+    public override readonly bool Equals(object? obj) => obj is ServerInfo other && Equals(other);
 
     public readonly bool Equals(ServerInfo other) =>
         string.Equals(Hash, other.Hash) && string.Equals(Address, other.Address) && Port.Equals(other.Port) && string.Equals(Password, other.Password);
