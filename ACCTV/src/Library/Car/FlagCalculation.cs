@@ -10,17 +10,17 @@ public class FlagCalculation
 {
     private static readonly int YellowFlagThreshold = 30;
     private static readonly int WhiteFlagThreshold = 40;
-    private static readonly int CalcA = 230;
-    private static readonly int CalcB = 80;
-    private static readonly int CalcC = 150;
-    private static readonly double CalcD = 0.6;
-    private static readonly double CalcEW = 0.35;
-    private static readonly double CalcEY = 0.2;
+    private static readonly int SpeedCapKph = 230;
+    private static readonly int SpeedFloorKph = 80;
+    private static readonly int SpeedRangeKph = 150;
+    private static readonly double SpeedFactorWeight = 0.6;
+    private static readonly double WhiteFlagBaseFactor = 0.35;
+    private static readonly double YellowFlagBaseFactor = 0.2;
 
-    private static double FlagThreshold(double param, double avgKphMinisector, bool function = false)
+    private static double FlagThreshold(double baseFactor, double avgKphMinisector, bool squared = false)
     {
-        var resp = Math.Max((Math.Min(avgKphMinisector, CalcA) - CalcB) / CalcC, 0);
-        return function ? Math.Pow(resp, 2) * CalcD + param : Math.Sqrt(resp) * CalcD + param;
+        var speedFactor = Math.Max((Math.Min(avgKphMinisector, SpeedCapKph) - SpeedFloorKph) / SpeedRangeKph, 0);
+        return squared ? Math.Pow(speedFactor, 2) * SpeedFactorWeight + baseFactor : Math.Sqrt(speedFactor) * SpeedFactorWeight + baseFactor;
     }
 
     public static void CalculateFlags(CarLocation CarLocation, bool Racing, Dictionary<float, List<int>> AvgSplineKph,
@@ -28,8 +28,8 @@ public class FlagCalculation
         DateTime Now, ref Flags Flags)
     {
         float spline = float.NaN;
-        double flag_y = double.NaN;
-        double flag_w = double.NaN;
+        double yellowKph = double.NaN;
+        double whiteKph = double.NaN;
         double avg = double.NaN;
 
         if (Racing && CarLocation != CarLocation.PitLane)
@@ -58,17 +58,17 @@ public class FlagCalculation
                 avg = AvgSplineKph[AvgSpline].Average();
             }
 
-            double dw = FlagThreshold(CalcEW, avg);
-            double dy = FlagThreshold(CalcEY, avg);
-            flag_y = !double.IsNaN(avg) ? avg * dy : double.NaN;
-            flag_w = !double.IsNaN(avg) ? avg * dw : double.NaN;
+            double whiteFactor = FlagThreshold(WhiteFlagBaseFactor, avg);
+            double yellowFactor = FlagThreshold(YellowFlagBaseFactor, avg);
+            yellowKph = !double.IsNaN(avg) ? avg * yellowFactor : double.NaN;
+            whiteKph = !double.IsNaN(avg) ? avg * whiteFactor : double.NaN;
         }
 
-        if (CarLocation is CarLocation.PitExit or CarLocation.PitEntry or CarLocation.PitLane || double.IsNaN(flag_y) && Kph > YellowFlagThreshold || Kph > flag_y && Gear > 0)
+        if (CarLocation is CarLocation.PitExit or CarLocation.PitEntry or CarLocation.PitLane || double.IsNaN(yellowKph) && Kph > YellowFlagThreshold || Kph > yellowKph && Gear > 0)
         {
             Flags.AboveYellowThreshold = Now;
 
-            if (CarLocation is CarLocation.PitExit or CarLocation.PitEntry or CarLocation.PitLane || double.IsNaN(flag_w) && Kph > WhiteFlagThreshold || Kph > flag_w)
+            if (CarLocation is CarLocation.PitExit or CarLocation.PitEntry or CarLocation.PitLane || double.IsNaN(whiteKph) && Kph > WhiteFlagThreshold || Kph > whiteKph)
             {
                 if (CarLocation is CarLocation.PitExit or CarLocation.PitEntry or CarLocation.PitLane)
                 {

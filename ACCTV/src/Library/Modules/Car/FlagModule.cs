@@ -10,21 +10,21 @@ namespace ACCTV.Library.Modules.Car
     {
         private readonly int YellowFlagThreshold = 30;
         private readonly int WhiteFlagThreshold = 40;
-        private readonly int CalcA = 230;
-        private readonly int CalcB = 80;
-        private readonly int CalcC = 150;
-        private readonly double CalcD = 0.6;
-        private readonly double CalcEW = 0.35;
-        private readonly double CalcEY = 0.2;
+        private readonly int SpeedCapKph = 230;
+        private readonly int SpeedFloorKph = 80;
+        private readonly int SpeedRangeKph = 150;
+        private readonly double SpeedFactorWeight = 0.6;
+        private readonly double WhiteFlagBaseFactor = 0.35;
+        private readonly double YellowFlagBaseFactor = 0.2;
 
         public FlagModule() { }
 
         public void Init() { }
 
-        private double FlagThreshold(double param, double avgKphMinisector, bool function = false)
+        private double FlagThreshold(double baseFactor, double avgKphMinisector, bool squared = false)
         {
-            double avgKmap = Math.Max((Math.Min(avgKphMinisector, CalcA) - CalcB) / CalcC, 0);
-            return (function ? Math.Pow(avgKmap, 2) : Math.Sqrt(avgKmap)) * CalcD + param;
+            double speedFactor = Math.Max((Math.Min(avgKphMinisector, SpeedCapKph) - SpeedFloorKph) / SpeedRangeKph, 0);
+            return (squared ? Math.Pow(speedFactor, 2) : Math.Sqrt(speedFactor)) * SpeedFactorWeight + baseFactor;
         }
 
         public void CalculateFlags(CarLocation CarLocation, bool Racing, Dictionary<float, List<int>> AvgSplineKph, ref float AvgSpline, ref List<int> CurrentMiniKph, float SplinePosition, int Kph, int Gear, bool NoRecentPitstop, DateTime Now, ref Flags Flags)
@@ -55,8 +55,8 @@ namespace ACCTV.Library.Modules.Car
                 {
                     avgKphMinisector = AvgSplineKph[AvgSpline].Average();
                 }
-                double thresholdWhite = FlagThreshold(CalcEW, avgKphMinisector);
-                double thresholdYel = FlagThreshold(CalcEY, avgKphMinisector);
+                double thresholdWhite = FlagThreshold(WhiteFlagBaseFactor, avgKphMinisector);
+                double thresholdYel = FlagThreshold(YellowFlagBaseFactor, avgKphMinisector);
                 yellowFlagThreshold = !double.IsNaN(avgKphMinisector) ? avgKphMinisector * thresholdYel : double.NaN;
                 whiteFlagThreshold = !double.IsNaN(avgKphMinisector) ? avgKphMinisector * thresholdWhite : double.NaN;
             }
