@@ -240,16 +240,13 @@ public class PitstopModule : KSObservableObject
 
             case CarLocation.PitLane:
                 if (hasPortedNow)
-                    ((CurrentPitstop as PitstopEntry)!).Ported = true;
+                    ((PitstopEntry)CurrentPitstop).Ported = true;
 
-                if ((CurrentPitstop as PitstopEntry)!.PitEntryTime == null)
+                if (CurrentPitstop.PitEntryTime == null)
                 {
                     if (CurrentPitstop.PitEntryTime == null)
                     {
-                        DateTime d = CurrentPitstop.PitEntryTime ?? GlobalTime;
-                        CurrentPitstop.PitEntryTime = !CurrentPitstop.PitEntryTime.HasValue
-                            ? GlobalTime
-                            : d;
+                        CurrentPitstop.PitEntryTime = GlobalTime;
                     }
 
                     CurrentPitstop.PitEntrySessionTime = sessionTime;
@@ -286,10 +283,10 @@ public class PitstopModule : KSObservableObject
 
             default:
                 if (CurrentPitstop.PitEntryTime != null)
-                    ((PitstopEntry)CurrentPitstop).PitEntryTime = null;
+                    CurrentPitstop.PitEntryTime = null;
 
                 if (CurrentPitstop.PitExitTime != null)
-                    ((PitstopEntry)CurrentPitstop).PitExitTime = null;
+                    CurrentPitstop.PitExitTime = null;
 
                 if (CurrentPitstop.OldDriver != null)
                     CurrentPitstop.OldDriver = null;
