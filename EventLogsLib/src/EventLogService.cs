@@ -33,14 +33,12 @@ public class EventLogService
     private void FindNewLog(object sender, ElapsedEventArgs e)
     {
         Log.Information("Trying to fetch EventLogs");
-        var lastLog = _lastLog;
-
-        var newLog = GetLastLog(lastLog, _appName);
+        var newLog = GetLastLog(_lastLog, _appName);
         if (newLog != null && newLog.ApplicationError.HasError)
         {
             _newLog?.Invoke(newLog);
         }
-        else Log.Information("No new EventLogs Event LastLog: " + lastLog);
+        else Log.Information("No new EventLogs Event LastLog: " + _lastLog);
     }
 
     /// <summary>
@@ -74,7 +72,7 @@ public class EventLogService
                     isRuntimeEntry = source == runtimeSource;
                     isApplicationEntry = source == applicationErrorSource;
                     bool isSameApp = message.Contains(appName);
-                    isError = logEntry.EntryType.ToString().Equals("Error");
+                    isError = logEntry.EntryType == EventLogEntryType.Error;
                     bool isEntryPossiblyErrorLog = isSameApp && (isRuntimeEntry || isApplicationEntry) &&
                                                    isError;
                     
@@ -108,11 +106,9 @@ public class EventLogService
             }
             else if (lastApplicationEntry != null && lastRuntimeEntry == null)
             {
-                var applicationEntry = lastApplicationEntry;
-                
-                string applicationError = applicationEntry.Message;
+                string applicationError = lastApplicationEntry.Message;
             
-                Error applicationErrors = new (applicationEntry.TimeGenerated,applicationError);
+                Error applicationErrors = new (lastApplicationEntry.TimeGenerated,applicationError);
                 logData = new LogData(applicationErrors,new Error());
             }
             else
